@@ -61,7 +61,7 @@ public class MinerAchievement : Achievement
 
     public override void OnPowerUpUsed(PowerUpManager.ePUType type)
     {
-        if(type != PowerUpManager.ePUType.ePUMinerAxe)
+        if(type != PowerUpManager.ePUType.ePUAxe)
             return;
 
         // Counting happens only while the miner axe is active: each finished duct rotation between
@@ -72,7 +72,7 @@ public class MinerAchievement : Achievement
 
     public override void OnPowerUpEndUse(PowerUpManager.ePUType type)
     {
-        if(type != PowerUpManager.ePUType.ePUMinerAxe)
+        if(type != PowerUpManager.ePUType.ePUAxe)
             return;
 
         // Must pair with the registration above, or rotations would keep counting after the

@@ -182,7 +182,7 @@ public class GameConfigurator : MonoBehaviour
 					for(int ii = 0; ii < data.FrontMountains.Length; ii++)
 					{
 						data.FrontMountains[ii].x -= fMoveXSpace;
-						data.FrontMountains[ii].x -= fMoveXSpace;
+						data.BackMountains[ii].x -= fMoveXSpace;
 					}
 				}
 			}

@@ -422,6 +422,7 @@ public class GameManager : MonoBehaviour {
   }
 
   public void PauseTimer(bool bPause) {
+    HudManger.m_hardLevel.PauseTimer(bPause);
   }
 
   public void RegisterDelOnProductInitialized(OnProductsInitialized del) {
@@ -495,9 +496,11 @@ public class GameManager : MonoBehaviour {
   }
 
   public void ShowLoadingScreen() {
+    LoadingScreen.SetActive(true);
   }
 
   public void HideLoadingScreen() {
+    LoadingScreen.SetActive(false);
   }
 
   /// <summary>

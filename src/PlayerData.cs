@@ -43,7 +43,7 @@ public class SaveLevel
 		/// A level given stars is always created unlocked, so a saved star count never appears on a
 		/// locked level.
 		/// </summary>
-		public SaveLevel(bool isBudgetLVL, bool isHardLVL, byte nEarnedStars, float fTime = 0.0f)
+		public SaveLevel(bool isBudgetLVL, bool isHardLVL, byte nEarnedStars, float fTime)
 		{
 				m_bIsHardLevel = isHardLVL;
 				m_bIsBudgetLevel = isBudgetLVL;

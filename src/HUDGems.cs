@@ -1,0 +1,51 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Gems counter; its button hands the click to the owner (the map opens the shop).
+/// </summary>
+public class HUDGems : MonoBehaviour
+{
+    public delegate void OnGemsClicked();
+
+    public Text m_gemsText;
+    public Button m_button;
+
+    private OnGemsClicked m_onGemsClicked;
+
+    public void OnInitialize(OnGemsClicked del)
+    {
+        m_onGemsClicked = del;
+        m_button.onClick.RemoveAllListeners();
+        m_button.onClick.AddListener(OnButtonPressed);
+
+        ShowGems(GameManager.s_gameManager.GameRules.GetGemsNo());
+        GameManager.s_gameManager.GameRules.RegisterGemsModified(OnGemsModified);
+    }
+
+    void OnButtonPressed()
+    {
+        if (m_onGemsClicked != null)
+        {
+            m_onGemsClicked();
+        }
+    }
+
+    /// <summary>
+    /// GameRules keeps the listeners of earlier map loads, so a destroyed counter ignores the call.
+    /// </summary>
+    void OnGemsModified(long nGems)
+    {
+        if (this == null)
+        {
+            return;
+        }
+
+        ShowGems(nGems);
+    }
+
+    void ShowGems(long nGems)
+    {
+        m_gemsText.text = nGems + "";
+    }
+}
