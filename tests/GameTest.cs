@@ -39,6 +39,35 @@ public abstract class GameTest : IDisposable
         Directory.Delete(m_dataPath, true);
     }
 
+    /// <summary>
+    /// Writes a save file before the game starts, as a player of earlier sessions would have it.
+    /// </summary>
+    protected void WriteSave(Action<PlayerData> edit)
+    {
+        PlayerData data = new PlayerData();
+        data.m_nVersion = 8;
+        edit(data);
+#pragma warning disable SYSLIB0011
+        using (FileStream file = File.Create(Path.Combine(m_dataPath, "plumber3.para")))
+            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(file, data);
+#pragma warning restore SYSLIB0011
+    }
+
+    /// <summary>
+    /// A player past the tutorial (every feature on) with the given last unlocked level.
+    /// </summary>
+    protected void WriteFinishedTutorialSave(int nLastUnlocked = 0)
+    {
+        WriteSave(data =>
+        {
+            // Past the last of the tutorial's six steps.
+            data.m_TutorialState = 6;
+            data.m_nLastLevelUnlocked = nLastUnlocked;
+            for (int i = 0; i <= nLastUnlocked; i++)
+                data.m_nLevelStars[i].m_bIsUnlocked = true;
+        });
+    }
+
     protected static GameManager Game { get { return GameManager.s_gameManager; } }
 
     protected static GameObject Find(string path)
