@@ -319,17 +319,25 @@ public static class Scenes
     }
 
     /// <summary>
-    /// What the player would see: the shown texts and buttons with their paths, and the ducts of
-    /// the level with their shape and turn.
+    /// What the player would see: the shown texts and buttons with their paths, the map stops on
+    /// screen with their marks, and the ducts of the level in view with their shape and turn.
     /// </summary>
     public static string ScreenText()
     {
         StringBuilder sb = new StringBuilder();
         foreach (GameObject go in EngineHost.AllObjects())
         {
-            if (!go.activeInHierarchy)
+            if (!go.activeInHierarchy || !InView(go))
                 continue;
             string path = EngineHost.PathOf(go);
+            MMDuct stop = go.GetComponent<MMDuct>();
+            if (stop)
+            {
+                sb.AppendLine("stop   " + path + ": " + StopText(stop));
+                continue;
+            }
+            if (UnderStop(go))
+                continue;
             Text text = go.GetComponent<Text>();
             if (text && !string.IsNullOrEmpty(text.text))
                 sb.AppendLine("text   " + path + ": " + text.text.Replace("\n", " | "));
@@ -337,8 +345,62 @@ public static class Scenes
                 sb.AppendLine("button " + path);
             GameDuct duct = go.GetComponent<GameDuct>();
             if (duct)
-                sb.AppendLine("duct   " + path + ": " + duct.m_eDuctShape + " " + Mathf.RoundToInt(duct.transform.eulerAngles.z) + "°");
+                sb.AppendLine("duct   " + path + ": row " + duct.GetID() % 48 / 8 + ", column " + duct.GetID() % 8 + ", "
+                    + duct.m_eDuctShape + " " + Mathf.RoundToInt(duct.transform.eulerAngles.z) + "°");
         }
         return sb.ToString();
+    }
+
+    /// <summary>
+    /// Map stops count when their place on the scrolled map is on screen; ducts when they are in
+    /// the camera's level.
+    /// </summary>
+    static bool InView(GameObject go)
+    {
+        MMDuct stop = go.GetComponent<MMDuct>();
+        if (stop)
+        {
+            float x = MMDuct.s_grid.GetComponent<RectTransform>().anchoredPosition.x
+                + stop.transform.parent.GetComponent<RectTransform>().anchoredPosition.x
+                + stop.GetComponent<RectTransform>().anchoredPosition.x;
+            return x >= 0 && x < UnityEngine.Screen.width;
+        }
+        if (go.GetComponent<GameDuct>())
+            return Mathf.Abs(go.transform.position.x - GameConfigurator.s_gameConfig.m_gameCamera.transform.position.x) < 4;
+        return true;
+    }
+
+    static bool UnderStop(GameObject go)
+    {
+        for (Transform parent = go.transform.parent; parent != null; parent = parent.parent)
+        {
+            if (parent.GetComponent<MMDuct>())
+                return true;
+        }
+        return false;
+    }
+
+    static string StopText(MMDuct stop)
+    {
+        if (stop is MMGateDuct)
+        {
+            MMGateDuct gate = (MMGateDuct)stop;
+            return "gate, stars " + gate.m_gatingNo.text + (gate.m_buyGate.gameObject.activeInHierarchy ? ", buy " + EngineHost.PathOf(gate.m_buyGate.m_buyGate.gameObject) : string.Empty);
+        }
+        if (stop is MMDuctTimedLevel)
+        {
+            MMDuctTimedLevel timed = (MMDuctTimedLevel)stop;
+            return timed.m_timerElement.gameObject.activeSelf ? "timed level, " + timed.m_timer.text + ", enter " + EngineHost.PathOf(timed.m_levelEnter.gameObject) : "timed level, closed";
+        }
+        MMLevelDuct level = (MMLevelDuct)stop;
+        int nStars = 0;
+        foreach (Image star in level.m_starPlaque.m_stars)
+            nStars += star.gameObject.activeInHierarchy ? 1 : 0;
+        return "level " + level.m_LevelNo.text
+            + (level.m_levelDuct.sprite == MMDuct.s_grid.m_eLevelDuctDisabled ? " locked" : string.Empty)
+            + (nStars > 0 ? ", " + nStars + " stars" : string.Empty)
+            + (level.m_starPlaque.m_hardImg.gameObject.activeInHierarchy ? ", hard" : string.Empty)
+            + (level.m_budget.gameObject.activeSelf ? ", budget" : string.Empty)
+            + ", click " + EngineHost.PathOf(level.m_levelDisplay);
     }
 }
