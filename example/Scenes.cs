@@ -70,12 +70,12 @@ public static class Scenes
 
     static void BuildHome()
     {
-        Part<SaveData>("SaveData");
         Filled<SoundManager>("SoundManager", null);
         HomePageManager home = Filled<HomePageManager>("Home", null);
 
         GameManager gm = Part<GameManager>("GameManager");
         GameObject go = gm.gameObject;
+        go.AddComponent<SaveData>();
         gm.LocalMGR = go.AddComponent<LocalizationManager>();
         gm.GameRules = go.AddComponent<GameRules>();
         gm.AchievementMGR = go.AddComponent<AchievementsManager>();
