@@ -64,16 +64,47 @@ public static class Program
             case "wait":
                 EngineHost.RunSeconds(float.Parse(arg, CultureInfo.InvariantCulture), c_fFrame);
                 break;
+            case "editor":
+                Editor(arg.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+                break;
             case "screen":
                 Console.Write(Scenes.ScreenText());
                 break;
             case "quit":
                 return false;
             default:
-                Console.WriteLine("commands: click PATH, tap PATH, drag DX, wait SECONDS, screen, quit");
+                Console.WriteLine("commands: click PATH, tap PATH, drag DX, wait SECONDS, screen, editor LEVEL [TYPE], quit");
                 break;
         }
         return true;
+    }
+
+    /// <summary>
+    /// The level editor's calls, made in the level scene: loads consecutive levels from the first
+    /// one named into the grid's slots (TYPE eLevelDouble, eLevelTriple or eLevelQuadruple), writes
+    /// each to the save folder and writes a strings file under Application.dataPath.
+    /// </summary>
+    static void Editor(string[] words)
+    {
+        GameConfigurator config = GameConfigurator.s_gameConfig;
+        if (!config || words.Length == 0)
+        {
+            Console.WriteLine("editor LEVEL [TYPE] works in a level");
+            return;
+        }
+
+        config.m_nLevelNo = int.Parse(words[0], CultureInfo.InvariantCulture);
+        config.m_eLevelType = words.Length > 1 ? Enum.Parse<GameConfigurator.eLevelType>(words[1]) : GameConfigurator.eLevelType.eLevelDouble;
+        config.LoadLevelEditor();
+        for (int i = 0; i < config.m_levelData.Length; i++)
+        {
+            string path = System.IO.Path.Combine(Application.persistentDataPath, "level" + (config.m_nLevelNo + i) + ".xml");
+            config.m_levelData[i].Save(path);
+            Console.WriteLine("wrote " + path);
+        }
+        GameManager.s_gameManager.LocalMGR.SaveLocalizedText("plumberStrings");
+        Console.WriteLine("wrote a strings file under " + Application.dataPath);
+        EngineHost.RunSeconds(0.1f, c_fFrame);
     }
 
     /// <summary>
