@@ -262,6 +262,11 @@ public static class Scenes
         hud.m_scoreWindow.m_starsPlaque.m_star = new HUDStar[3];
         EngineHost.Fill(hud.m_scoreWindow.m_starsPlaque);
         EngineHost.Fill(hud.m_scoreWindow);
+        // The fail video's own offer window: left to the fill, it would point to the score
+        // window's one, the only one of its type made so far.
+        hud.m_watchVideo = Part<HUDWatchVideo>("m_watchVideo", hud.transform);
+        hud.m_watchVideo.m_rewardVideoWin = Filled<HUDRewardVideoWindow>("m_rewardVideoWin", hud.m_watchVideo.transform);
+        EngineHost.Fill(hud.m_watchVideo);
         EngineHost.Fill(hud);
         TutorialHUD tutorialHUD = Filled<TutorialHUD>("m_tutorialHUD", hud.transform);
 

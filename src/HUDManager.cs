@@ -335,6 +335,7 @@ public class HUDManager : MonoBehaviour
     void ShowSavingsWindow(bool bShow)
     {
         m_savingsWindow.SetActive(bShow);
+        m_savingsOfferText.gameObject.SetActive(bShow);
         m_savingsYesButton.gameObject.SetActive(bShow);
         m_savingsNoButton.gameObject.SetActive(bShow);
     }
