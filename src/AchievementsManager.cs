@@ -204,7 +204,7 @@ public class AchievementsManager : MonoBehaviour
     /// <summary>
     /// The running total nSavings is ignored; achievements add up only the change nAdded.
     /// </summary>
-    void OnSavingsModified(long nSavings, int nAdded)
+    public void OnSavingsModified(long nSavings, int nAdded)
     {
         foreach(Achievement ach in m_achievements)
         {

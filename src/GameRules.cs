@@ -185,15 +185,17 @@ public class GameRules : MonoBehaviour {
   }
 
   /// <summary>
-  /// Drops every listener. Screens loaded afterwards must register again, since AddSavings and the
-  /// budget paths call their delegates without a null check.
+  /// Drops every screen's listener; only the achievements' savings listener stays. Screens loaded
+  /// afterwards must register again, since the budget paths call their delegates without a null
+  /// check.
   /// </summary>
   public void OnExitGame() {
     m_nSpentSavings = 0;
 
     m_onBudgetModifiedDel = null;
     m_onGemsModifiedDel = null;
-    m_onSavingsModifiedDel = null;
+    // The achievements follow the savings on every screen, so their listener stays.
+    m_onSavingsModifiedDel = GameManager.s_gameManager.AchievementMGR.OnSavingsModified;
     m_onLevelUnlocked = null;
   }
 

@@ -170,18 +170,22 @@ public class TimedLevelsManager : MonoBehaviour
 
     public int GetRewardForCurrentLevel()
     {
-        return m_nTimedLevels[m_nCurrentTimedLVL[m_nPlayingTimedLVL]].m_nReward;
+        return m_nTimedLevels[m_nPlayingTimedLVL].m_nReward;
     }
 
+    /// <summary>
+    /// Also runs on a fail; a replay of the same timed level may still win, so the played level is
+    /// kept by its id, not by its place in the list.
+    /// </summary>
     public void OnGameEnded()
     {
-        m_nCurrentTimedLVL.RemoveAt( m_nPlayingTimedLVL );
+        m_nCurrentTimedLVL.Remove( m_nPlayingTimedLVL );
     }
 
     public void OnEnterTimedLevel(int nLVL)
     {
         SaveData.SaveDataController.DeactivateTimedLevel( nLVL );
-        m_nPlayingTimedLVL = m_nCurrentTimedLVL.BinarySearch( nLVL );
+        m_nPlayingTimedLVL = nLVL;
         GameManager.s_gameManager.LoadTimedLevel();
     }
 
@@ -192,6 +196,6 @@ public class TimedLevelsManager : MonoBehaviour
 
     public int GetTimedLevelToLoad()
     {
-        return m_nTimedLevels[m_nCurrentTimedLVL[m_nPlayingTimedLVL]].m_nLVLToLoad;
+        return m_nTimedLevels[m_nPlayingTimedLVL].m_nLVLToLoad;
     }
 }
