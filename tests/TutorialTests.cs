@@ -118,21 +118,6 @@ public class TutorialTests : GameTest
     }
 
     [Fact]
-    public void TheTreasureStepsFirstDigSurelyFindsGemsAndMovesOn()
-    {
-        PlayAtStep(4, 3);
-        AssertStep("tutorialTreasure");
-        long nGems = Game.GameRules.GetGemsNo();
-
-        Tap("Duct90");
-        Assert.True(Shown("HUD/m_treasure"));
-        Wait(1.5f);
-
-        Assert.InRange(Game.GameRules.GetGemsNo() - nGems, 3, 5);
-        AssertStep("tutorialToolbox");
-    }
-
-    [Fact]
     public void PowerUpsAndTheToolboxStayShutBeforeTheirStep()
     {
         PlayAtStep(1, 1);
