@@ -308,43 +308,35 @@ public class LevelTests : GameTest
         Assert.Equal("40", TextAt("HUD/m_savingsText"));
     }
 
-    /// <summary>
-    /// Level files exist for 0-7 only: the tenth level is played as copies of levels 0 and 1.
-    /// </summary>
     [Theory]
     [InlineData("m_laterButton", true)]
     [InlineData("m_neverButton", false)]
     [InlineData("m_rateButton", false)]
     public void TheRateWindowAfterTheTenthLevel(string answer, bool bAsksAgain)
     {
-        string levels = Path.Combine(AppContext.BaseDirectory, "Resources", "Levels");
-        File.Copy(Path.Combine(levels, "level0.xml"), Path.Combine(levels, "level9.xml"), true);
-        File.Copy(Path.Combine(levels, "level1.xml"), Path.Combine(levels, "level10.xml"), true);
+        Play(9);
+        TapAll("Duct81", "Duct91", "Duct85", "Duct77");
+        Wait(10);
+        Assert.True(Shown(Score + "m_rateWindow"));
         TextWriter console = Console.Out;
         StringWriter output = new StringWriter();
+        Console.SetOut(output);
         try
         {
-            Play(9);
-            SolveLevel0();
-            Wait(10);
-            Assert.True(Shown(Score + "m_rateWindow"));
-            Console.SetOut(output);
             Click(Score + answer);
-            Assert.False(Shown(Score + "m_rateWindow"));
-            Assert.Equal(!bAsksAgain, Saved.IsRated());
-            Assert.Equal(answer == "m_rateButton", output.ToString().Contains("[open url]"));
-
-            Click(Score + "m_replayButton");
-            SolveLevel0();
-            Wait(10);
-            Assert.Equal(bAsksAgain, Shown(Score + "m_rateWindow"));
         }
         finally
         {
             Console.SetOut(console);
-            File.Delete(Path.Combine(levels, "level9.xml"));
-            File.Delete(Path.Combine(levels, "level10.xml"));
         }
+        Assert.False(Shown(Score + "m_rateWindow"));
+        Assert.Equal(!bAsksAgain, Saved.IsRated());
+        Assert.Equal(answer == "m_rateButton", output.ToString().Contains("[open url]"));
+
+        Click(Score + "m_replayButton");
+        TapAll("Duct81", "Duct91", "Duct85", "Duct77");
+        Wait(10);
+        Assert.Equal(bAsksAgain, Shown(Score + "m_rateWindow"));
     }
 
     static int DuctsIn(int nSlot)
