@@ -20,8 +20,16 @@ public static class Program
         while ((line = Console.ReadLine()) != null)
         {
             Console.WriteLine("> " + line);
-            if (!Run(line.Trim()))
-                break;
+            try
+            {
+                if (!Run(line.Trim()))
+                    break;
+            }
+            catch (Exception e)
+            {
+                // As the engine logs a script's exception and goes on with the next frame.
+                Console.WriteLine("[error] " + e.GetType().Name + ": " + e.Message);
+            }
         }
     }
 
