@@ -163,7 +163,7 @@ public class GameDuct : MonoBehaviour
 
 	protected void OnMouseUpAsButton()
 	{
-		if(!m_bTakesTaps || !GameManager.g_bIsInputEnabled || m_bFixed || m_bRotating)
+		if(!m_bTakesTaps || !GameManager.g_bIsInputEnabled || m_bFixed || m_bRotating || m_grid.IsRouteCompleted())
 		{
 			return;
 		}

@@ -105,6 +105,11 @@ public class GameGrid : MonoBehaviour
 		m_foamFXManager.Reset();
 	}
 
+	public bool IsRouteCompleted()
+	{
+		return m_bRouteCompleted;
+	}
+
 	public int GetNoOfLastRotatedFinished()
 	{
 		return m_lastRotatedDucts.Count;
@@ -159,7 +164,6 @@ public class GameGrid : MonoBehaviour
 	void BuildLevel(LevelData level, int nSlot, bool bSolved, bool bCurrent)
 	{
 		float fSlotX = nSlot * GameConfigurator.s_gameConfig.m_gameCamera.m_fPanXCamera;
-		GameDuct[] ducts = bCurrent ? m_currentDucts : new GameDuct[c_nDuctsInLevel];
 
 		foreach(DuctElement element in level.DuctElements)
 		{
@@ -172,8 +176,15 @@ public class GameGrid : MonoBehaviour
 			duct.transform.localPosition = new Vector3(fSlotX + (element.Column - (c_nColumns - 1) * 0.5f) * c_fCellSize, -element.Row * c_fCellSize, 0);
 			duct.gameObject.SetActive(true);
 			duct.Initialize(this, element, nID, bSolved, bCurrent);
+			if(bSolved && element.IsPartOfPath)
+			{
+				duct.ShowOil();
+			}
 
-			ducts[nCell] = duct;
+			if(bCurrent)
+			{
+				m_currentDucts[nCell] = duct;
+			}
 			m_builtObjects.Add(duct.gameObject);
 		}
 
@@ -195,18 +206,6 @@ public class GameGrid : MonoBehaviour
 		if(bCurrent)
 		{
 			m_currentLevel = level;
-		}
-
-		if(bSolved)
-		{
-			List<GameDuct> route = new List<GameDuct>();
-			List<GameDuct.eSide> entrySides = new List<GameDuct.eSide>();
-			TraceRoute(ducts, level, route, entrySides);
-
-			foreach(GameDuct duct in route)
-			{
-				duct.ShowOil();
-			}
 		}
 	}
 

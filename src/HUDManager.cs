@@ -133,6 +133,7 @@ public class HUDManager : MonoBehaviour
         m_hardLevel.StopTimer();
         ShowToolbox(false);
         ShowSavingsWindow(false);
+        m_toolboxButton.gameObject.SetActive(false);
         m_scoreWindow.Show(bWin);
     }
 
@@ -145,6 +146,7 @@ public class HUDManager : MonoBehaviour
         m_watchVideo.gameObject.SetActive(false);
         ShowSavingsWindow(false);
         ShowToolbox(false);
+        m_toolboxButton.gameObject.SetActive(true);
         StopPouring();
         ShowLevelFigures();
 
@@ -156,7 +158,7 @@ public class HUDManager : MonoBehaviour
 
     public void OnOpenShop()
     {
-        m_shopWindow.Show(OnShopClosed);
+        m_shopWindow.Show(null);
     }
 
     public void ShowSavings(OnSavingsAnswer del)
@@ -164,6 +166,7 @@ public class HUDManager : MonoBehaviour
         m_onSavingsAnswer = del;
         m_savingsOfferText.text = GameManager.s_gameManager.GameRules.GetSavings() + "";
         ShowSavingsWindow(true);
+        GameManager.s_gameManager.DisableInput();
     }
 
     /// <summary>
@@ -342,6 +345,11 @@ public class HUDManager : MonoBehaviour
 
     void OnToolboxPressed()
     {
+        if (!GameManager.g_bIsInputEnabled)
+        {
+            return;
+        }
+
         if (m_bToolboxOpen)
         {
             SoundManager.s_soundManager.PlayButtonSound();
@@ -372,6 +380,11 @@ public class HUDManager : MonoBehaviour
 
     void OnReplayPressed()
     {
+        if (!GameManager.g_bIsInputEnabled)
+        {
+            return;
+        }
+
         SoundManager.s_soundManager.PlayButtonSound();
         GameManager.s_gameManager.OnReplayLevel();
     }
@@ -381,6 +394,11 @@ public class HUDManager : MonoBehaviour
     /// </summary>
     void OnExitPressed()
     {
+        if (!GameManager.g_bIsInputEnabled)
+        {
+            return;
+        }
+
         SoundManager.s_soundManager.PlayButtonSound();
         m_hardLevel.StopTimer();
         StopPouring();
@@ -391,6 +409,7 @@ public class HUDManager : MonoBehaviour
     {
         SoundManager.s_soundManager.PlayButtonSound();
         ShowSavingsWindow(false);
+        GameManager.s_gameManager.EnableInput();
         m_onSavingsAnswer(true);
     }
 
@@ -398,11 +417,7 @@ public class HUDManager : MonoBehaviour
     {
         SoundManager.s_soundManager.PlayButtonSound();
         ShowSavingsWindow(false);
+        GameManager.s_gameManager.EnableInput();
         m_onSavingsAnswer(false);
-    }
-
-    void OnShopClosed()
-    {
-        m_gemsText.text = GameManager.s_gameManager.GameRules.GetGemsNo() + "";
     }
 }

@@ -31,6 +31,7 @@ public class HUDRewardVideoWindow : MonoBehaviour
     {
         m_rewardText.text = "+" + m_nReward;
         gameObject.SetActive(true);
+        GameManager.s_gameManager.DisableInput();
     }
 
     public void OnWindowClosed()
@@ -46,10 +47,11 @@ public class HUDRewardVideoWindow : MonoBehaviour
     }
 
     /// <summary>
-    /// The answer goes out first; then the close callback hides the wrapper.
+    /// The level takes input again, the answer goes out, then the close callback hides the wrapper.
     /// </summary>
     void Answer(bool bWatch)
     {
+        GameManager.s_gameManager.EnableInput();
         m_onRewardClosed(bWatch);
         m_onWindowClose();
     }

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The score window's offer of a video for savings, shown after the stars of a win.
 /// </summary>

@@ -73,6 +73,8 @@ public class HUDScoreWindow : MonoBehaviour
         m_gemsRewardText.text = rules.GetGemsReward() + "";
 
         m_nextButton.gameObject.SetActive(bWin);
+        // A won timed level is gone from the map; a replay would pay its gems again.
+        m_replayButton.gameObject.SetActive(!(bWin && bTimed));
         m_rewardVideo.OnClose();
         ShowRateWindow(false);
         gameObject.SetActive(true);

@@ -28,6 +28,11 @@ public class NotificationManager : MonoBehaviour
         }
 
         System.DateTime fireTime = System.DateTime.FromBinary( SaveData.SaveDataController.GetDRLastTime() ).AddDays( 1 );
+        // A reward that is ready already is taken on this visit, so the next one is a day from now.
+        if (fireTime <= System.DateTime.Now)
+        {
+            fireTime = System.DateTime.Now.AddDays( 1 );
+        }
         LocalizationManager localMGR = GameManager.s_gameManager.LocalMGR;
         s_nReminderID = LocalNotifications.Schedule( localMGR.GetLocalizedValue( "notificationTitle" ), localMGR.GetLocalizedValue( "notificationText" ), fireTime );
     }

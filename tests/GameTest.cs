@@ -17,6 +17,8 @@ using Xunit;
 /// </summary>
 public abstract class GameTest : IDisposable
 {
+    protected const string c_score = "HUD/m_scoreWindow/";
+
     protected readonly string m_dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
     protected GameTest()
@@ -54,17 +56,20 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
-    /// A player past the tutorial (every feature on) with the given last unlocked level.
+    /// A player past the tutorial (every feature on) whose daily reward was claimed just now, with
+    /// the levels up to nLastUnlocked open; edit changes the save further.
     /// </summary>
-    protected void WriteFinishedTutorialSave(int nLastUnlocked = 0)
+    protected void WritePlayer(int nLastUnlocked, Action<PlayerData> edit = null)
     {
         WriteSave(data =>
         {
             // Past the last of the tutorial's six steps.
             data.m_TutorialState = 6;
+            data.m_nDRLastTime = DateTime.Now.ToBinary();
             data.m_nLastLevelUnlocked = nLastUnlocked;
             for (int i = 0; i <= nLastUnlocked; i++)
                 data.m_nLevelStars[i].m_bIsUnlocked = true;
+            edit?.Invoke(data);
         });
     }
 

@@ -13,22 +13,17 @@ using Xunit;
 /// </summary>
 public class LevelTests : GameTest
 {
-    const string Score = "HUD/m_scoreWindow/";
-    const string Timer = "HUD/m_hardLevel/m_timer/m_timeText";
+    const string c_timer = "HUD/m_hardLevel/m_timer/m_timeText";
 
     static SaveData Saved { get { return SaveData.SaveDataController; } }
     static string Budget { get { return TextAt("HUD/m_budgetText"); } }
 
     void Play(int nLevel, int nTutorialState = 6, long nSavings = 0)
     {
-        WriteSave(data =>
+        WritePlayer(nLevel, data =>
         {
             data.m_TutorialState = (byte)nTutorialState;
             data.m_nSavings = nSavings;
-            data.m_nDRLastTime = DateTime.Now.ToBinary();
-            data.m_nLastLevelUnlocked = nLevel;
-            for (int i = 0; i <= nLevel; i++)
-                data.m_nLevelStars[i].m_bIsUnlocked = true;
         });
         OpenMap();
         PlayLevel(nLevel);
@@ -42,13 +37,13 @@ public class LevelTests : GameTest
 
     static int Stars()
     {
-        return Enumerable.Range(0, 3).Count(i => Shown(Score + "m_starsPlaque/m_star" + i));
+        return Enumerable.Range(0, 3).Count(i => Shown(c_score + "m_starsPlaque/m_star" + i));
     }
 
     static void AssertFailed()
     {
         Assert.True(Shown("HUD/m_scoreWindow"));
-        Assert.False(Shown(Score + "m_nextButton"));
+        Assert.False(Shown(c_score + "m_nextButton"));
     }
 
     [Fact]
@@ -63,12 +58,16 @@ public class LevelTests : GameTest
         Assert.Equal("40", Budget);
         Wait(8);
         Assert.Contains("m_oil", Sounds());
-        Assert.Equal("100", TextAt(Score + "m_spentText"));
+        Assert.Equal("100", TextAt(c_score + "m_spentText"));
         Assert.Equal(3, Stars());
         Assert.Equal(3, Saved.GetStarsEarnedForLevel(0));
+        Transform duct = Find("Grid/Duct37").transform;
+        float fTurn = duct.eulerAngles.z;
+        Tap("Duct37");
+        Assert.Equal(fTurn, duct.eulerAngles.z);
         Assert.True(Saved.IsLevelUnlocked(1));
 
-        Click(Score + "m_nextButton");
+        Click(c_score + "m_nextButton");
         Wait(0.5f);
         RectTransform hat = Find("Map/m_ductGrid/m_playerHat").GetComponent<RectTransform>();
         Vector2 from = hat.anchoredPosition;
@@ -84,10 +83,10 @@ public class LevelTests : GameTest
         Tap("Duct36", 3);
         TapAll("Duct33", "Duct41");
         Wait(8);
-        Assert.Equal("110", TextAt(Score + "m_spentText"));
+        Assert.Equal("110", TextAt(c_score + "m_spentText"));
         Assert.Equal(2, Stars());
 
-        Click(Score + "m_replayButton");
+        Click(c_score + "m_replayButton");
         Assert.False(Shown("HUD/m_scoreWindow"));
         Assert.Equal("140", Budget);
         Tap("Duct36", 5);
@@ -104,6 +103,8 @@ public class LevelTests : GameTest
         TapAll("Duct34", "Duct35", "Duct36", "Duct37", "Duct38", "Duct39");
         Assert.Contains("m_error", Sounds());
         Assert.Equal("+150", TextAt("HUD/m_watchVideo/m_rewardVideoWin/m_rewardText"));
+        Tap("Duct34");
+        Assert.Equal("15", Budget);
         Click("HUD/m_watchVideo/m_rewardVideoWin/m_watchButton");
         Assert.False(Shown("HUD/m_watchVideo"));
         Assert.Equal("165", Budget);
@@ -238,7 +239,7 @@ public class LevelTests : GameTest
         Play(1, 1);
         TapAll("Duct88", "Duct83", "Duct75", "Duct77");
         Wait(12);
-        Assert.Equal("45", TextAt(Score + "m_savingsEarnedText"));
+        Assert.Equal("45", TextAt(c_score + "m_savingsEarnedText"));
         Assert.Equal("45", TextAt("HUD/m_savingsText"));
         Assert.Equal("0", Budget);
         Assert.Equal(45, Saved.GetSavings());
@@ -252,13 +253,13 @@ public class LevelTests : GameTest
         Play(0);
         SolveLevel0();
         Wait(8);
-        Assert.False(Shown(Score + "m_rewardVideo"));
-        Click(Score + "m_replayButton");
+        Assert.False(Shown(c_score + "m_rewardVideo"));
+        Click(c_score + "m_replayButton");
         SolveLevel0();
         Wait(8);
-        Assert.Equal("+200", TextAt(Score + "m_rewardVideo/m_rewardVideoWin/m_rewardText"));
-        Click(Score + "m_rewardVideo/m_rewardVideoWin/m_watchButton");
-        Assert.False(Shown(Score + "m_rewardVideo"));
+        Assert.Equal("+200", TextAt(c_score + "m_rewardVideo/m_rewardVideoWin/m_rewardText"));
+        Click(c_score + "m_rewardVideo/m_rewardVideoWin/m_watchButton");
+        Assert.False(Shown(c_score + "m_rewardVideo"));
         Assert.Equal("200", TextAt("HUD/m_savingsText"));
         Assert.Equal(200, Saved.GetSavings());
     }
@@ -282,9 +283,9 @@ public class LevelTests : GameTest
     public void AHardLevelFailsWhenItsCountdownEnds()
     {
         Play(6);
-        Assert.InRange(int.Parse(TextAt(Timer)), 8, 10);
+        Assert.InRange(int.Parse(TextAt(c_timer)), 8, 10);
         Wait(12);
-        Assert.Equal("0", TextAt(Timer));
+        Assert.Equal("0", TextAt(c_timer));
         AssertFailed();
         Assert.Contains("m_clock", Sounds());
         Assert.Contains("m_alarm", SoundManager.s_soundManager.m_interruptSource.Played);
@@ -296,9 +297,9 @@ public class LevelTests : GameTest
         Play(6, 6, 40);
         TapAll("Duct83", "Duct84", "Duct85", "Duct86", "Duct87", "Duct81");
         Assert.True(Shown("HUD/m_savingsWindow"));
-        string left = TextAt(Timer);
+        string left = TextAt(c_timer);
         Wait(20);
-        Assert.Equal(left, TextAt(Timer));
+        Assert.Equal(left, TextAt(c_timer));
         Assert.False(Shown("HUD/m_scoreWindow"));
         Click("HUD/m_savingsYesButton");
         Assert.Equal(0, Saved.GetSavings());
@@ -317,26 +318,26 @@ public class LevelTests : GameTest
         Play(9);
         TapAll("Duct81", "Duct91", "Duct85", "Duct77");
         Wait(10);
-        Assert.True(Shown(Score + "m_rateWindow"));
+        Assert.True(Shown(c_score + "m_rateWindow"));
         TextWriter console = Console.Out;
         StringWriter output = new StringWriter();
         Console.SetOut(output);
         try
         {
-            Click(Score + answer);
+            Click(c_score + answer);
         }
         finally
         {
             Console.SetOut(console);
         }
-        Assert.False(Shown(Score + "m_rateWindow"));
+        Assert.False(Shown(c_score + "m_rateWindow"));
         Assert.Equal(!bAsksAgain, Saved.IsRated());
         Assert.Equal(answer == "m_rateButton", output.ToString().Contains("[open url]"));
 
-        Click(Score + "m_replayButton");
+        Click(c_score + "m_replayButton");
         TapAll("Duct81", "Duct91", "Duct85", "Duct77");
         Wait(10);
-        Assert.Equal(bAsksAgain, Shown(Score + "m_rateWindow"));
+        Assert.Equal(bAsksAgain, Shown(c_score + "m_rateWindow"));
     }
 
     static int DuctsIn(int nSlot)

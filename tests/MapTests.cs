@@ -130,7 +130,7 @@ public class MapTests : MenuTest
     [Fact]
     public void TheDailyRewardIsGrantedOnceADay()
     {
-        WriteFinishedTutorialSave();
+        WritePlayer(0, data => data.m_nDRLastTime = 0);
         OpenMap();
         Assert.Equal("Daily Bonus", TextAt("Map/m_dailyWindow/m_dailyTitle"));
         Assert.Equal("Day 1", TextAt("Map/m_dailyWindow/m_dailyRect/Day/m_dayText"));

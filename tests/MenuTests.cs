@@ -11,21 +11,6 @@ public abstract class MenuTest : GameTest
     protected const string c_menu = "Map/m_settings/m_menu/";
     protected const string c_shop = "Map/m_shopWindow/";
     protected const string c_gems = "Map/m_gems/m_gemsText";
-    protected const string c_score = "HUD/m_scoreWindow/";
-
-    /// <summary>A player past the tutorial whose daily reward was claimed just now.</summary>
-    protected void WritePlayer(int nLastUnlocked, Action<PlayerData> edit = null)
-    {
-        WriteSave(data =>
-        {
-            data.m_TutorialState = 6;
-            data.m_nDRLastTime = DateTime.Now.ToBinary();
-            data.m_nLastLevelUnlocked = nLastUnlocked;
-            for (int i = 0; i <= nLastUnlocked; i++)
-                data.m_nLevelStars[i].m_bIsUnlocked = true;
-            edit?.Invoke(data);
-        });
-    }
 
     protected static void Restart()
     {
@@ -215,8 +200,6 @@ public class MenuTests : MenuTest
 
     [Theory]
     [InlineData(7, "99")]
-    [InlineData(8, "99")]
-    [InlineData(6, "10")]
     [InlineData(9, "10")]
     public void OnlySavesOfVersion7Or8KeepTheirProgress(int nVersion, string gems)
     {

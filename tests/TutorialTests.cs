@@ -22,13 +22,10 @@ public class TutorialTests : GameTest
     /// </summary>
     void PlayAtStep(int nStep, int nLevel, long nLastClaim = 0)
     {
-        WriteSave(d =>
+        WritePlayer(nLevel, d =>
         {
             d.m_TutorialState = (byte)nStep;
-            d.m_nLastLevelUnlocked = nLevel;
             d.m_nDRLastTime = nLastClaim;
-            for (int i = 0; i <= nLevel; i++)
-                d.m_nLevelStars[i].m_bIsUnlocked = true;
         });
         OpenMap();
         PlayLevel(nLevel);
@@ -67,6 +64,16 @@ public class TutorialTests : GameTest
         ScheduledNotification reminder = Assert.Single(LocalNotifications.Pending);
         Assert.Equal(lastClaim.AddDays(1), reminder.Time);
         Assert.Equal(Game.LocalMGR.GetLocalizedValue("notificationText"), reminder.Text);
+    }
+
+    [Fact]
+    public void AReminderDueAlreadyIsSetADayFromNow()
+    {
+        WritePlayer(0, d => d.m_nDRLastTime = DateTime.Now.AddHours(-30).ToBinary());
+        Scenes.Start();
+
+        ScheduledNotification reminder = Assert.Single(LocalNotifications.Pending);
+        Assert.InRange(reminder.Time, DateTime.Now.AddHours(23), DateTime.Now.AddDays(1));
     }
 
     // ----- features stay off until their step -----
