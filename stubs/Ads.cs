@@ -32,11 +32,9 @@ namespace AppodealAds.Unity.Api
         static int s_loadedTypes;
         static IRewardedVideoAdListener s_listener;
 
-        public static string AppKey { get; private set; }
         public static bool LocationPermissionCheck { get; private set; } = true;
         public static bool WriteExternalStoragePermissionCheck { get; private set; } = true;
         public static int InterstitialsShown { get; private set; }
-        public static int RewardedVideosShown { get; private set; }
 
         public static void disableLocationPermissionCheck() { LocationPermissionCheck = false; }
 
@@ -44,7 +42,6 @@ namespace AppodealAds.Unity.Api
 
         public static void initialize(string appKey, int adTypes)
         {
-            AppKey = appKey;
             s_loadedTypes = adTypes;
             Console.WriteLine("[ad] initialized: interstitial " + isLoaded(INTERSTITIAL) +
                               ", rewarded video " + isLoaded(REWARDED_VIDEO));
@@ -81,7 +78,6 @@ namespace AppodealAds.Unity.Api
 
             if (adType == REWARDED_VIDEO)
             {
-                RewardedVideosShown++;
                 Console.WriteLine("[ad] rewarded video shown");
                 if (s_listener != null)
                 {
@@ -100,11 +96,9 @@ namespace AppodealAds.Unity.Api
         {
             s_loadedTypes = 0;
             s_listener = null;
-            AppKey = null;
             LocationPermissionCheck = true;
             WriteExternalStoragePermissionCheck = true;
             InterstitialsShown = 0;
-            RewardedVideosShown = 0;
         }
     }
 }

@@ -93,13 +93,6 @@ namespace UnityEngine
 
         public static ILocalUser localUser => s_localUser;
 
-        /// <summary>Best score reported per leaderboard id.</summary>
-        public static IReadOnlyDictionary<string, long> Scores { get; } = s_scores.AsReadOnly();
-        /// <summary>Highest percent reported per achievement id (ReportProgress).</summary>
-        public static IReadOnlyDictionary<string, double> AchievementProgress { get; } = s_progress.AsReadOnly();
-        /// <summary>Steps added per achievement id (IncrementAchievement).</summary>
-        public static IReadOnlyDictionary<string, int> AchievementSteps { get; } = s_steps.AsReadOnly();
-
         internal static void Activate(PlayGamesPlatform platform) { s_platform = platform; }
 
         public static void ReportScore(long score, string board, Action<bool> callback)

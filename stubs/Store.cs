@@ -178,8 +178,6 @@ namespace UnityEngine.Purchasing
         /// <summary>Tests only: the next purchase is paid (one purchase), then back to unpaid.</summary>
         public static void PayNextPurchase() { s_bPayNext = true; }
 
-        public static bool WillPayNextPurchase => s_bPayNext;
-
         public static void Reset() { s_bPayNext = false; }
 
         internal sealed class Controller : IStoreController, IExtensionProvider, IAppleExtensions

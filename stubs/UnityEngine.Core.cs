@@ -104,20 +104,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        /// <summary>This object first, then its children depth first; only active objects unless
-        /// includeInactive.</summary>
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            if (!includeInactive && !activeInHierarchy) return default(T);
-            T own = GetComponent<T>();
-            if (own != null) return own;
-            foreach (Transform child in m_transform.m_children)
-            {
-                T found = child.m_gameObject.GetComponentInChildren<T>(includeInactive);
-                if (found != null) return found;
-            }
-            return default(T);
-        }
 
         internal Component AddRaw(Type type)
         {
@@ -145,7 +131,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
 
         /// <summary>Copies this part's own state from a part of the same type (used by Instantiate).</summary>
         internal virtual void CopyStateFrom(Component source) { }
@@ -225,12 +210,6 @@ namespace UnityEngine
 
         /// <summary>Keeps the world position and angles, as the engine does.</summary>
         public void SetParent(Transform parent) { EngineRuntime.SetParent(this, parent, true); }
-
-        public void SetParent(Transform parent, bool worldPositionStays) { EngineRuntime.SetParent(this, parent, worldPositionStays); }
-
-        public int childCount { get { return m_children.Count; } }
-
-        public Transform GetChild(int index) { return m_children[index]; }
 
         public void SetSiblingIndex(int index) { EngineRuntime.SetSiblingIndex(this, index); }
 

@@ -164,14 +164,7 @@ namespace UnityEngine
         /// <summary>t is clamped to [0, 1].</summary>
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 
-        public static float MoveTowards(float current, float target, float maxDelta)
-        {
-            if (Math.Abs(target - current) <= maxDelta) return target;
-            return current + Math.Sign(target - current) * maxDelta;
-        }
-
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 
         /// <summary>Halves go to the even neighbour (2.5 gives 2).</summary>
         public static int RoundToInt(float f) { return (int)Math.Round(f); }

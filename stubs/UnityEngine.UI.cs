@@ -20,13 +20,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { m_listeners.Add(call); }
 
-        /// <summary>Removes the last added listener equal to call.</summary>
-        public void RemoveListener(UnityAction call)
-        {
-            int index = m_listeners.LastIndexOf(call);
-            if (index >= 0) m_listeners.RemoveAt(index);
-        }
-
         public void RemoveAllListeners() { m_listeners.Clear(); }
 
         /// <summary>Calls the listeners that were there when Invoke began.</summary>
@@ -52,19 +45,13 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        float m_fillAmount = 1f;
-
         public Sprite sprite { get; set; }
-
-        /// <summary>Kept in [0, 1].</summary>
-        public float fillAmount { get { return m_fillAmount; } set { m_fillAmount = Mathf.Clamp01(value); } }
 
         internal override void CopyStateFrom(Component source)
         {
             base.CopyStateFrom(source);
             var s = (Image)source;
             sprite = s.sprite;
-            m_fillAmount = s.m_fillAmount;
         }
     }
 
