@@ -47,7 +47,6 @@ public class HUDManager : MonoBehaviour
     private const float c_fPourTime = 1.0f;
 
     private PowerUpManager m_puManager;
-    private bool m_bToolboxOpen;
 
     private long m_nShownBudget;
     private long m_nShownSavings;
@@ -306,7 +305,7 @@ public class HUDManager : MonoBehaviour
         for (int i = 0; i < m_puButtons.Length; i++)
         {
             PowerUpManager.ePUType type = (PowerUpManager.ePUType)i;
-            bool bCooling = m_bToolboxOpen && m_puManager.IsPUInCooldown(type);
+            bool bCooling = m_toolbox.activeSelf && m_puManager.IsPUInCooldown(type);
             m_puTimerTexts[i].gameObject.SetActive(bCooling);
             m_puCostTexts[i].gameObject.SetActive(bCooling);
 
@@ -322,7 +321,6 @@ public class HUDManager : MonoBehaviour
 
     void ShowToolbox(bool bShow)
     {
-        m_bToolboxOpen = bShow;
         m_toolbox.SetActive(bShow);
         foreach (Button button in m_puButtons)
         {
@@ -350,7 +348,7 @@ public class HUDManager : MonoBehaviour
             return;
         }
 
-        if (m_bToolboxOpen)
+        if (m_toolbox.activeSelf)
         {
             SoundManager.s_soundManager.PlayButtonSound();
             ShowToolbox(false);
