@@ -16,7 +16,6 @@ public class HUDGems : MonoBehaviour
     public void OnInitialize(OnGemsClicked del)
     {
         m_onGemsClicked = del;
-        m_button.onClick.RemoveAllListeners();
         m_button.onClick.AddListener(OnButtonPressed);
 
         ShowGems(GameManager.s_gameManager.GameRules.GetGemsNo());

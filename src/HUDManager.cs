@@ -74,19 +74,13 @@ public class HUDManager : MonoBehaviour
         for (int i = 0; i < m_puButtons.Length; i++)
         {
             PowerUpManager.ePUType type = (PowerUpManager.ePUType)i;
-            m_puButtons[i].onClick.RemoveAllListeners();
             m_puButtons[i].onClick.AddListener(() => OnPUPressed(type));
         }
 
-        m_toolboxButton.onClick.RemoveAllListeners();
         m_toolboxButton.onClick.AddListener(OnToolboxPressed);
-        m_replayButton.onClick.RemoveAllListeners();
         m_replayButton.onClick.AddListener(OnReplayPressed);
-        m_exitButton.onClick.RemoveAllListeners();
         m_exitButton.onClick.AddListener(OnExitPressed);
-        m_savingsYesButton.onClick.RemoveAllListeners();
         m_savingsYesButton.onClick.AddListener(OnSavingsYesPressed);
-        m_savingsNoButton.onClick.RemoveAllListeners();
         m_savingsNoButton.onClick.AddListener(OnSavingsNoPressed);
 
         m_pauseMenu.OnInitialize();

@@ -23,7 +23,6 @@ public class HUDRewardVideoWindow : MonoBehaviour
         m_onRewardClosed = del;
         m_onWindowClose = closeDel;
 
-        m_watchButton.onClick.RemoveAllListeners();
         m_watchButton.onClick.AddListener(OnWatchPressed);
     }
 

@@ -35,17 +35,11 @@ public class HUDScoreWindow : MonoBehaviour
     /// </summary>
     public void OnInitialize()
     {
-        m_nextButton.onClick.RemoveAllListeners();
         m_nextButton.onClick.AddListener(OnNextPressed);
-        m_replayButton.onClick.RemoveAllListeners();
         m_replayButton.onClick.AddListener(OnReplayPressed);
-        m_mapButton.onClick.RemoveAllListeners();
         m_mapButton.onClick.AddListener(OnMapPressed);
-        m_rateButton.onClick.RemoveAllListeners();
         m_rateButton.onClick.AddListener(OnRatePressed);
-        m_neverButton.onClick.RemoveAllListeners();
         m_neverButton.onClick.AddListener(OnNeverPressed);
-        m_laterButton.onClick.RemoveAllListeners();
         m_laterButton.onClick.AddListener(OnLaterPressed);
 
         Hide();

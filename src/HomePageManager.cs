@@ -12,15 +12,12 @@ public class HomePageManager : MonoBehaviour
     public Button m_restoreButton;
 
     /// <summary>
-    /// Called at start and on every later load of scene 0; listeners are replaced, not stacked.
+    /// Called once for each load of scene 0: at start, and by GameManager on every later load.
     /// </summary>
     public void Initialize()
     {
-        m_playButton.onClick.RemoveAllListeners();
         m_playButton.onClick.AddListener(OnPlayPressed);
-        m_noAdsButton.onClick.RemoveAllListeners();
         m_noAdsButton.onClick.AddListener(OnNoAdsPressed);
-        m_restoreButton.onClick.RemoveAllListeners();
         m_restoreButton.onClick.AddListener(OnRestorePressed);
 
         m_noAdsButton.gameObject.SetActive(!SaveData.SaveDataController.AreAdsDisabled());

@@ -12,9 +12,7 @@ public class SettingsMenu : MonoBehaviour
 
     public virtual void OnInitialize()
     {
-        m_soundButton.onClick.RemoveAllListeners();
         m_soundButton.onClick.AddListener(OnSoundPressed);
-        m_closeButton.onClick.RemoveAllListeners();
         m_closeButton.onClick.AddListener(OnClosePressed);
 
         ShowSoundState(SoundManager.s_soundManager.IsSoundEnabled());

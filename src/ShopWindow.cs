@@ -18,19 +18,16 @@ public class ShopWindow : MonoBehaviour
     private OnShopClosed m_onShopClosed;
 
     /// <summary>
-    /// Runs on every map and level load; listeners are replaced, not stacked. The window starts
-    /// closed.
+    /// Runs once on each map and level load. The window starts closed.
     /// </summary>
     public void OnInitialize()
     {
         for (int i = 0; i < m_buyButtons.Length; i++)
         {
             int nProduct = i;
-            m_buyButtons[i].onClick.RemoveAllListeners();
             m_buyButtons[i].onClick.AddListener(() => OnBuyPressed(nProduct));
         }
 
-        m_closeButton.onClick.RemoveAllListeners();
         m_closeButton.onClick.AddListener(OnClosePressed);
 
         ShowProducts();
