@@ -89,14 +89,15 @@ public class AdsManager : MonoBehaviour, IRewardedVideoAdListener {
             if (Appodeal.isLoaded(Appodeal.INTERSTITIAL) && m_interstitalCounter % 4 == 0)
             {
                 Appodeal.show(Appodeal.INTERSTITIAL);
-                SaveData.SaveDataController.SetInterstitalCounter(m_interstitalCounter);
             }
 
             m_interstitalCounter++;
+            SaveData.SaveDataController.SetInterstitalCounter(m_interstitalCounter);
         }
         // Wins are counted whatever the ad settings. The score reward offer becomes available
         // after two wins.
         m_winRewardCounter++;
+        SaveData.SaveDataController.SetScoreRewardCounter(m_winRewardCounter);
 
     }
 

@@ -91,14 +91,6 @@ public class SaveData : MonoBehaviour
             // Deserialize
             m_currentPlayerData = (PlayerData)bf.Deserialize(file);
 
-            // load gate states
-            for (int i = 0; i < m_nLevelGates.Length; i++)
-            {
-                // Gate unlocks come from the file, not only from stars. This is how bought gates
-                // stay open, since ComputeUnlock only ever sets the flag.
-                m_nLevelGates[i].m_bIsUnlocked = m_currentPlayerData.m_gateStates[i];
-            }
-
             file.Close();
 
             // Only saves at version 7 or 8 keep their progress. They keep it only after the
@@ -106,6 +98,14 @@ public class SaveData : MonoBehaviour
             // version, like a missing file, falls through to fresh defaults below.
             if (m_currentPlayerData.m_nVersion == m_nVersion || m_currentPlayerData.m_nVersion == 7)
             {
+                // load gate states
+                for (int i = 0; i < m_nLevelGates.Length; i++)
+                {
+                    // Gate unlocks come from the file, not only from stars. This is how bought gates
+                    // stay open, since ComputeUnlock only ever sets the flag.
+                    m_nLevelGates[i].m_bIsUnlocked = m_currentPlayerData.m_gateStates[i];
+                }
+
                 PlayerData defaultData = new PlayerData();
                 for (int i = 0; i < m_currentPlayerData.m_nLevelStars.Length; i++)
                 {

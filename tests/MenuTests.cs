@@ -151,17 +151,20 @@ public class MenuTests : MenuTest
     }
 
     [Fact]
-    public void AnInterstitialShowsOnEveryFourthCountedWin()
+    public void AnInterstitialShowsOnEveryFourthCountedWinAndTheCountsGoOnAcrossARestart()
     {
         WritePlayer(7, data => data.m_playIntestitalCounter = 3);
         OpenMap();
         WinLevel0();
         Assert.Equal(0, Appodeal.InterstitialsShown);
+        Assert.False(Shown(c_score + "m_rewardVideo"));
 
-        Click(c_score + "m_replayButton");
-        SolveLevel0();
-        Wait(8);
+        Click(c_score + "m_nextButton");
+        Restart();
+        Click("Home/m_playButton");
+        WinLevel0();
         Assert.Equal(1, Appodeal.InterstitialsShown);
+        Assert.True(Shown(c_score + "m_rewardVideo"));
     }
 
     [Theory]
@@ -199,17 +202,19 @@ public class MenuTests : MenuTest
     }
 
     [Theory]
-    [InlineData(7, "99")]
-    [InlineData(9, "10")]
-    public void OnlySavesOfVersion7Or8KeepTheirProgress(int nVersion, string gems)
+    [InlineData(7, "99", true)]
+    [InlineData(9, "10", false)]
+    public void OnlySavesOfVersion7Or8KeepTheirProgressAndGates(int nVersion, string gems, bool bGateOpen)
     {
         WriteSave(data =>
         {
             data.m_nVersion = nVersion;
             data.m_nGemsAvailable = 99;
+            data.m_gateStates[0] = true;
         });
         OpenMap();
 
         Assert.Equal(gems, TextAt(c_gems));
+        Assert.Equal(bGateOpen, ReadSave().m_gateStates[0]);
     }
 }
