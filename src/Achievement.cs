@@ -36,13 +36,14 @@ public class Achievement
 
     protected void OnProgressUpdated()
     {
+        int nSteps = m_nCurrentValue - SaveDataController.GetProgressForAchivement(m_nId);
         SaveDataController.UpdateAchivementProgress(m_nId, m_nCurrentValue);
 
         // Progress is saved on every update. It is reported to the game rules and the unlock
         // delegate only while still locked, so the delegate fires once per object.
         if (!m_bIsUnlocked)
         {
-            GameManager.s_gameManager.GameRules.IncrementAchievement(m_strID, m_nCurrentValue);
+            GameManager.s_gameManager.GameRules.IncrementAchievement(m_strID, nSteps);
             m_bIsUnlocked = (m_nTarget <= m_nCurrentValue);
             if (m_bIsUnlocked)
             {

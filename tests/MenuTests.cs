@@ -129,7 +129,7 @@ public class MenuTests : MenuTest
     }
 
     [Fact]
-    public void SavingsEarnedInLevelsCountForTheSavingsAchievements()
+    public void SavingsEarnedInLevelsCountForTheSavingsAchievementsAsSaved()
     {
         WritePlayer(1);
         OpenMap();
@@ -148,6 +148,9 @@ public class MenuTests : MenuTest
         PlayerData save = ReadSave();
         Assert.Equal(90, save.m_achievementProgress[4]);
         Assert.Equal(90, save.m_achievementProgress[9]);
+        string reported = Output(Social.ShowAchievementsUI);
+        Assert.Contains("YOUR_ACHIEVEMENT_ID_04: 90 steps", reported);
+        Assert.Contains("YOUR_ACHIEVEMENT_ID_09: 90 steps", reported);
     }
 
     [Fact]
