@@ -90,7 +90,7 @@ public static class Program
     /// <summary>
     /// The level editor's calls, made in the level scene: loads consecutive levels from the first
     /// one named into the grid's slots (TYPE eLevelDouble, eLevelTriple or eLevelQuadruple), writes
-    /// each to the save folder and writes a strings file under Application.dataPath.
+    /// each to the save folder and writes the loaded strings under Application.dataPath.
     /// </summary>
     static void Editor(string[] words)
     {
@@ -111,7 +111,7 @@ public static class Program
             Console.WriteLine("wrote " + path);
         }
         GameManager.s_gameManager.LocalMGR.SaveLocalizedText("plumberStrings");
-        Console.WriteLine("wrote a strings file under " + Application.dataPath);
+        Console.WriteLine("wrote " + System.IO.Path.Combine(Application.dataPath, "Resources", "plumberStrings.xml"));
         EngineHost.RunSeconds(0.1f, c_fFrame);
     }
 

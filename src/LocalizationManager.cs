@@ -12,17 +12,18 @@ public class LocalizationManager : MonoBehaviour
     {
         // Writes under Assets/Resources so the file can later be read by Resources.Load with the
         // same base name.
-        string filePath = Path.Combine(Application.dataPath, "Resources\\" + filename + ".xml");
+        string filePath = Path.Combine(Application.dataPath, "Resources", filename + ".xml");
 
 
         LocalizationData data = new LocalizationData();
-        // Every item gets the same key, so loading this file would throw on the second Add.
-        data.items = new LocalizationItem[3];
+        data.items = new LocalizationItem[m_localizedText.Count];
 
-        for (int i = 0; i < data.items.Length; i++) {
+        int i = 0;
+        foreach (KeyValuePair<string, string> pair in m_localizedText) {
             data.items[i] = new LocalizationItem();
-            data.items[i].key = "testKey";
-            data.items[i].value = "testValue";
+            data.items[i].key = pair.Key;
+            data.items[i].value = pair.Value;
+            i++;
         }
 
         data.Save(filePath);

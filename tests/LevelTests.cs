@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Xml.Serialization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -388,19 +387,22 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void SaveLocalizedTextWritesAStringsFile()
+    public void SaveLocalizedTextWritesTheHeldStringsThatTheLoaderReadsBack()
     {
         Scenes.Start();
-        Environment.SetEnvironmentVariable("DATA_PATH", m_dataPath);
-        Game.LocalMGR.SaveLocalizedText("editorStrings");
-        Environment.SetEnvironmentVariable("DATA_PATH", null);
-
-        // The file name carries the Resources folder with the separator the script writes.
-        using (FileStream file = File.OpenRead(Assert.Single(Directory.GetFiles(m_dataPath, "*editorStrings.xml"))))
+        LocalizationData shipped = LocalizationData.Load("plumberStrings");
+        string name = "editorStrings" + Guid.NewGuid().ToString("N");
+        Game.LocalMGR.SaveLocalizedText(name);
+        try
         {
-            LocalizationData data = (LocalizationData)new XmlSerializer(typeof(LocalizationData)).Deserialize(file);
-            Assert.Equal(3, data.items.Length);
-            Assert.Equal("testValue", data.items[2].value);
+            Game.LocalMGR.LoadLocalizedText(name);
+            Assert.Equal(shipped.items.Length, LocalizationData.Load(name).items.Length);
+            foreach (LocalizationItem item in shipped.items)
+                Assert.Equal(item.value, Game.LocalMGR.GetLocalizedValue(item.key));
+        }
+        finally
+        {
+            File.Delete(Path.Combine(Application.dataPath, "Resources", name + ".xml"));
         }
     }
 }
