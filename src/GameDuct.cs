@@ -168,8 +168,9 @@ public class GameDuct : MonoBehaviour
 			return;
 		}
 
+		// The turns still running are charged when they finish, so they count against the budget here.
 		int nCost = GetCost();
-		if(!GameManager.s_gameManager.GameRules.CanRotateForCost(nCost))
+		if(!GameManager.s_gameManager.GameRules.CanRotateForCost(nCost + m_grid.GetCostOfTurnsInProgress()))
 		{
 			SoundManager.s_soundManager.PlayErrorSound();
 			GameManager.s_gameManager.OnAllMoneySpent();

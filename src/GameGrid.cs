@@ -110,6 +110,23 @@ public class GameGrid : MonoBehaviour
 		return m_bRouteCompleted;
 	}
 
+	/// <summary>
+	/// What the turns still running will charge when they finish.
+	/// </summary>
+	public int GetCostOfTurnsInProgress()
+	{
+		int nCost = 0;
+		foreach(GameDuct levelDuct in m_currentDucts)
+		{
+			if(levelDuct != null && levelDuct.IsRotating())
+			{
+				nCost += levelDuct.GetCost();
+			}
+		}
+
+		return nCost;
+	}
+
 	public int GetNoOfLastRotatedFinished()
 	{
 		return m_lastRotatedDucts.Count;

@@ -34,6 +34,16 @@ public class LevelTests : GameTest
             Tap(duct);
     }
 
+    /// <summary>Each tap before the previous turn has finished, as the example's tap does.</summary>
+    static void TapTogether(params string[] ducts)
+    {
+        foreach (string duct in ducts)
+        {
+            EngineHost.Tap(Find("Grid/" + duct));
+            Wait(0.1f);
+        }
+    }
+
     static int Stars()
     {
         return Enumerable.Range(0, 3).Count(i => Shown(c_score + "m_starsPlaque/m_star" + i));
@@ -306,6 +316,26 @@ public class LevelTests : GameTest
         AssertFailed();
         Assert.Equal(40, Saved.GetSavings());
         Assert.Equal("40", TextAt("HUD/m_savingsText"));
+    }
+
+    [Fact]
+    public void TurnsTappedTogetherPastTheBudgetGiveOneOfferAndTheCountdownGoesOnAfterYes()
+    {
+        Play(6, 6, 40);
+        TapAll("Duct85", "Duct86", "Duct87");
+        Tap("Duct85", 5);
+        TapTogether("Duct81", "Duct83", "Duct84");
+        Wait(0.5f);
+        Assert.True(Shown("HUD/m_savingsWindow"));
+        string left = TextAt(c_timer);
+        Click("HUD/m_savingsYesButton");
+        Wait(1.5f);
+        Assert.NotEqual(left, TextAt(c_timer));
+
+        TapTogether("Duct83", "Duct84", "Duct86");
+        Wait(1.5f);
+        Assert.True(Shown("HUD/m_watchVideo"));
+        Assert.False(Shown("HUD/m_scoreWindow"));
     }
 
     [Theory]
