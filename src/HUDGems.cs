@@ -30,16 +30,8 @@ public class HUDGems : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// GameRules keeps the listeners of earlier map loads, so a destroyed counter ignores the call.
-    /// </summary>
     void OnGemsModified(long nGems)
     {
-        if (this == null)
-        {
-            return;
-        }
-
         ShowGems(nGems);
     }
 

@@ -24,16 +24,10 @@ public class HomePageManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Store answer for No Ads and Restore. The GameManager keeps this callback after the home page
-    /// is gone, so a destroyed page ignores it.
+    /// Store answer for No Ads and Restore.
     /// </summary>
     public void OnNoAdsBought(int id, bool bSuccess)
     {
-        if (this == null)
-        {
-            return;
-        }
-
         if (bSuccess)
         {
             m_noAdsButton.gameObject.SetActive(false);

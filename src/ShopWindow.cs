@@ -54,13 +54,9 @@ public class ShopWindow : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// The GameManager keeps this callback after the window's scene is gone, so a destroyed window
-    /// ignores it.
-    /// </summary>
     void OnProductsInitialized(bool bSuccesful)
     {
-        if (this == null || !bSuccesful)
+        if (!bSuccesful)
         {
             return;
         }

@@ -32,13 +32,12 @@ namespace AppodealAds.Unity.Api
         static int s_loadedTypes;
         static IRewardedVideoAdListener s_listener;
 
-        public static bool LocationPermissionCheck { get; private set; } = true;
-        public static bool WriteExternalStoragePermissionCheck { get; private set; } = true;
         public static int InterstitialsShown { get; private set; }
 
-        public static void disableLocationPermissionCheck() { LocationPermissionCheck = false; }
+        // This stand-in asks for no permission, so there is no check to turn off.
+        public static void disableLocationPermissionCheck() { }
 
-        public static void disableWriteExternalStoragePermissionCheck() { WriteExternalStoragePermissionCheck = false; }
+        public static void disableWriteExternalStoragePermissionCheck() { }
 
         public static void initialize(string appKey, int adTypes)
         {
@@ -96,8 +95,6 @@ namespace AppodealAds.Unity.Api
         {
             s_loadedTypes = 0;
             s_listener = null;
-            LocationPermissionCheck = true;
-            WriteExternalStoragePermissionCheck = true;
             InterstitialsShown = 0;
         }
     }

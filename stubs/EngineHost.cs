@@ -82,11 +82,11 @@ namespace UnityEngine
             return all.Where(go => !go.m_destroying).ToList();
         }
 
-        /// <summary>Runs b's onClick listeners if b is active in the hierarchy, enabled and
-        /// interactable; false (and nothing runs) otherwise.</summary>
+        /// <summary>Runs b's onClick listeners if b is active in the hierarchy and enabled; false (and
+        /// nothing runs) otherwise.</summary>
         public static bool Click(Button b)
         {
-            if (Object.IsNull(b) || b.m_destroying || !b.isActiveAndEnabled || !b.interactable) return false;
+            if (Object.IsNull(b) || b.m_destroying || !b.isActiveAndEnabled) return false;
             b.onClick.Invoke();
             return true;
         }
@@ -420,7 +420,7 @@ namespace UnityEngine
                 if (!c.m_awoken && !c.m_dead && c.m_gameObject.activeInHierarchy) Awaken(c);
             }
             op.isDone = true;
-            SceneManager.RaiseSceneLoaded(new Scene(index));
+            SceneManager.RaiseSceneLoaded(new Scene());
         }
 
         internal static void Reset()

@@ -33,13 +33,11 @@ namespace GooglePlayGames
     {
         static PlayGamesPlatform s_instance;
 
-        public PlayGamesClientConfiguration Configuration { get; }
-
-        PlayGamesPlatform(PlayGamesClientConfiguration config) { Configuration = config; }
+        PlayGamesPlatform() { }
 
         public static void InitializeInstance(PlayGamesClientConfiguration config)
         {
-            s_instance = new PlayGamesPlatform(config);
+            s_instance = new PlayGamesPlatform();
         }
 
         public static PlayGamesPlatform Instance =>
@@ -62,7 +60,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         bool authenticated { get; }
-        string userName { get; }
         void Authenticate(Action<bool> callback);
     }
 }
@@ -74,7 +71,6 @@ namespace UnityEngine
         sealed class LocalUser : ILocalUser
         {
             public bool authenticated { get; set; }
-            public string userName => authenticated ? "Local Player" : "";
 
             public void Authenticate(Action<bool> callback)
             {

@@ -62,8 +62,6 @@ namespace UnityEngine
         internal bool m_kept;
         internal bool m_destroying;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -363,14 +361,7 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        readonly int m_buildIndex;
-
-        internal Scene(int buildIndex) { m_buildIndex = buildIndex; }
-
-        public int buildIndex { get { return m_buildIndex; } }
-    }
+    public struct Scene { }
 
     /// <summary>Only whole-scene loads exist here.</summary>
     public enum LoadSceneMode { Single }

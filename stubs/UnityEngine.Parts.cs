@@ -75,15 +75,10 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Keeps the bool parameters it is given (a copy starts with none set, as a fresh
-    /// controller would).</summary>
+    /// <summary>Plays no animation, so a parameter set on it changes nothing.</summary>
     public sealed class Animator : Behaviour
     {
-        readonly Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
-
-        public void SetBool(string name, bool value) { m_bools[name] = value; }
-
-        public bool GetBool(string name) { return m_bools.TryGetValue(name, out bool value) && value; }
+        public void SetBool(string name, bool value) { }
     }
 
     public sealed class AudioSource : Behaviour

@@ -26,7 +26,7 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return button == 0 && EngineRuntime.s_mouseUpNow; }
     }
 
-    public enum RuntimePlatform { OSXPlayer, IPhonePlayer, Android, LinuxPlayer }
+    public enum RuntimePlatform { OSXPlayer, IPhonePlayer, LinuxPlayer }
 
     public enum SystemLanguage
     {

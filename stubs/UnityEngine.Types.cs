@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public void Set(float newX, float newY) { x = newX; y = newY; }
 
-        public static Vector2 zero { get { return new Vector2(0f, 0f); } }
         public static Vector2 one { get { return new Vector2(1f, 1f); } }
 
         /// <summary>t is clamped to [0, 1].</summary>
@@ -78,19 +77,15 @@ namespace UnityEngine
         public override string ToString() { return "(" + Vector2.Num(x) + ", " + Vector2.Num(y) + ", " + Vector2.Num(z) + ")"; }
     }
 
-    /// <summary>A rotation kept as its Euler angles (each in [0, 360)). The scripts only build
-    /// rotations from angles, read the angles back and copy rotations.</summary>
+    /// <summary>A rotation kept as its Euler angles (each in [0, 360)). The scripts only copy
+    /// rotations.</summary>
     public struct Quaternion
     {
         Vector3 m_euler;
 
-        public static Quaternion identity { get { return new Quaternion(); } }
-
-        public static Quaternion Euler(float x, float y, float z) { return Euler(new Vector3(x, y, z)); }
-
         public static Quaternion Euler(Vector3 euler) { return new Quaternion { m_euler = NormalizeEuler(euler) }; }
 
-        public Vector3 eulerAngles { get { return m_euler; } set { m_euler = NormalizeEuler(value); } }
+        public Vector3 eulerAngles { get { return m_euler; } }
 
         public override string ToString() { return "Euler" + m_euler; }
 
@@ -150,15 +145,12 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Min(float a, float b) { return a < b ? a : b; }
-        public static int Min(int a, int b) { return a < b ? a : b; }
-        public static float Max(float a, float b) { return a > b ? a : b; }
         public static int Max(int a, int b) { return a > b ? a : b; }
         public static float Abs(float f) { return Math.Abs(f); }
         public static int Abs(int value) { return Math.Abs(value); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 
         public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
-        public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
         public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 
         /// <summary>t is clamped to [0, 1].</summary>

@@ -71,14 +71,6 @@ namespace UnityEngine.UI
     public class Button : Behaviour
     {
         public UnityEvent onClick { get; set; } = new UnityEvent();
-
-        public bool interactable { get; set; } = true;
-
-        internal override void CopyStateFrom(Component source)
-        {
-            base.CopyStateFrom(source);
-            interactable = ((Button)source).interactable;
-        }
     }
 }
 

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using AppodealAds.Unity.Api;
-using Firebase.Analytics;
 using GooglePlayGames;
 using Notifications;
 using UnityEngine;
@@ -28,7 +27,6 @@ public abstract class GameTest : IDisposable
         Appodeal.Reset();
         Social.Reset();
         PlayGamesPlatform.Reset();
-        FirebaseAnalytics.Reset();
         LocalNotifications.Clear();
         Directory.CreateDirectory(m_dataPath);
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", m_dataPath);
