@@ -214,7 +214,7 @@ public static class Scenes
         config.m_fDuctRotationTime = 0.25f;
         config.m_nDrillCost = 5;
         config.m_nDrillCostFirstLvl = 10;
-        config.m_nDrillCostSecondLvl = 15;
+        config.m_nDrillCostSecondLvl = 10;
         config.m_nDrillCostThirdLvl = 25;
         config.m_nDrillCostForthLvl = 50;
         config.m_holeSprites = new Sprite[1];

@@ -225,11 +225,13 @@ public class AchievementsManager : MonoBehaviour
     }
 
 
+    /// <summary>
+    /// Reaches unlocked achievements too, so one that unlocked during the power-up still ends it.
+    /// </summary>
     public void OnPowerUpEndUse(PowerUpManager.ePUType type)
     {
         foreach(Achievement ach in m_achievements)
         {
-            if(!ach.IsUnlocked())
                ach.OnPowerUpEndUse(type);
         }
     }

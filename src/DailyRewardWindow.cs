@@ -27,7 +27,8 @@ public class DailyRewardWindow : MonoBehaviour
 	private float m_fTapTimer = 0.0F;
 
 	private readonly float m_fDecelerationRate = 0.135f;	
-	private readonly Vector2 TAP_ERROR = new Vector2(Screen.width * 0.02F, Screen.height * 0.01F);
+	// Set when the window is shown: the engine gives no screen size while a component is built.
+	private Vector2 TAP_ERROR;
 	private readonly float  c_fTapTime = 0.3F;
 
 	//######################
@@ -37,6 +38,7 @@ public class DailyRewardWindow : MonoBehaviour
 
 	public void ShowReward(int nCurrentDay, OnRewardWindowClose del)
 	{
+		TAP_ERROR = new Vector2(Screen.width * 0.02F, Screen.height * 0.01F);
 		m_dailyTitle.text = GameManager.s_gameManager.LocalMGR.GetLocalizedValue("dailyBonus");		
 		m_onRewardClose = del;
 		// This must be set before any DRDay.Initialize, because every day reads its sprites and

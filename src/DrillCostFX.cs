@@ -19,9 +19,9 @@ public class DrillCostFX : MonoBehaviour {
 		{
 			case 5:m_costImage.sprite = m_5Sprite;break;
 			case 10:m_costImage.sprite = m_10Sprite;break;
-			case 15:m_costImage.sprite = m_25Sprite;break;
-			case 25:m_costImage.sprite = m_50Sprite;break;
-			case 50:m_costImage.sprite = m_100Sprite;break;
+			case 25:m_costImage.sprite = m_25Sprite;break;
+			case 50:m_costImage.sprite = m_50Sprite;break;
+			case 100:m_costImage.sprite = m_100Sprite;break;
 		}
 		
 		gameObject.SetActive (true);

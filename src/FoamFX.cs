@@ -61,6 +61,7 @@ public class FoamFX : MonoBehaviour {
 			fxPos.x += m_fObjectSize;
 			break;
 		case eFlowType.eUD:
+		case eFlowType.UR:
 			transform.eulerAngles = new Vector3(0,0,-90);
 			fxPos.x += (m_fObjectSize * 0.5f);
 			fxPos.y += (m_fObjectSize * 0.5f);
@@ -79,7 +80,6 @@ public class FoamFX : MonoBehaviour {
 		case eFlowType.eRD:
 			fxPos.x += m_fObjectSize;
 			break;
-		case eFlowType.UR:
 		case eFlowType.eUL:
 			transform.eulerAngles = new Vector3(0,0,90);
 			fxPos.x += (m_fObjectSize * 0.5f);

@@ -32,12 +32,13 @@ public class MMDuctGrid : MonoBehaviour
 
 	/// <summary>
 	/// Tap tolerance is 2% of screen width and 1% of screen height. On a 1080x1920 screen that is
-	/// 21.6 by 19.2 pixels.
+	/// 21.6 by 19.2 pixels. Set in OnInitialize with the move threshold: the engine gives no screen
+	/// size while a component is built.
 	/// </summary>
-	readonly Vector2 TAP_ERROR = new Vector2 (Screen.width * 0.02f, Screen.height * 0.01f);
+	Vector2 TAP_ERROR;
 	readonly float c_fTapTime = 0.3f;
 
-	readonly float c_fMoveThreshold = Screen.width * 0.005f;
+	float c_fMoveThreshold;
 	Vector2 m_startScrollPos = new Vector2();
 	Vector2 m_previousScrollPos = new Vector2();
 
@@ -64,6 +65,8 @@ public class MMDuctGrid : MonoBehaviour
 	{
 		float fCanvasWidth = gameObject.transform.parent.GetComponent<RectTransform> ().rect.width;
 		c_fWidthRatio = fCanvasWidth / Screen.width;
+		TAP_ERROR = new Vector2 (Screen.width * 0.02f, Screen.height * 0.01f);
+		c_fMoveThreshold = Screen.width * 0.005f;
 
 		MMDuct.s_grid = this;
 

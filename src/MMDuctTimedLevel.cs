@@ -50,13 +50,12 @@ public class MMDuctTimedLevel : MMDuct
 
 	void DisplayTimer(double timer)
 	{
-		// Hours are always prefixed with a single 0, so 2 hours shows as "02" and 12 hours as
-		// "012".
+		// Hours below 10 get a leading 0, so 2 hours shows as "02" and 12 hours as "12".
 		int h = (int)(timer / 3600);
 		timer -= h * 3600;
 		int m = (int)(timer / 60);
 		timer -= m * 60;
-		m_timer.text = "0" + h + ":" + (m < 10 ? "0" : string.Empty) + m + ":" + ((int)timer < 10 ? "0" : string.Empty) + (int)timer;
+		m_timer.text = (h < 10 ? "0" : string.Empty) + h + ":" + (m < 10 ? "0" : string.Empty) + m + ":" + ((int)timer < 10 ? "0" : string.Empty) + (int)timer;
 	}
 
 	void DisableTimedLevel()

@@ -64,7 +64,8 @@ public class MMLevelDuct : MMDuct
 		m_levelDuct.sprite = s_grid.m_eLevelDuctEnabled;
 		m_levelDisplay.GetComponent<Image> ().sprite = s_grid.m_eLVLDisplayEnabled;
 		m_LevelNo.color = s_grid.m_lvlColorEnabled;
-		// Adds a listener without removing the locked-click listener added during initialization.
+		// Swaps the locked-click listener added during initialization for the level's own.
+		m_levelDisplay.GetComponent<Button> ().onClick.RemoveListener (OnLevelClickedDisabled);
 		m_levelDisplay.GetComponent<Button> ().onClick.AddListener (OnLevelClick);
 
 		// With zero stars the plaque hides itself.

@@ -36,7 +36,7 @@ public class PowerUp
 
     public bool CanBeUsed()
     {
-        return m_bIsInCooldown;
+        return !m_bIsInCooldown;
     }
 
     public void StartCoolDown()

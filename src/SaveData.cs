@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
 using Firebase.Analytics;
@@ -89,13 +90,23 @@ public class SaveData : MonoBehaviour
             FileStream file = File.Open(Application.persistentDataPath + SAVE_DATA_FILE, FileMode.Open);
 
             // Deserialize
-            m_currentPlayerData = (PlayerData)bf.Deserialize(file);
-
-            file.Close();
+            try
+            {
+                m_currentPlayerData = (PlayerData)bf.Deserialize(file);
+            }
+            catch (SerializationException)
+            {
+                // An unreadable file counts as version 0, so fresh defaults follow.
+                m_currentPlayerData = new PlayerData();
+            }
+            finally
+            {
+                file.Close();
+            }
 
             // Only saves at version 7 or 8 keep their progress. They keep it only after the
             // hard-level flags and timers are refreshed from the current defaults. Any other
-            // version, like a missing file, falls through to fresh defaults below.
+            // version, like a missing or unreadable file, falls through to fresh defaults below.
             if (m_currentPlayerData.m_nVersion == m_nVersion || m_currentPlayerData.m_nVersion == 7)
             {
                 // load gate states
@@ -146,10 +157,10 @@ public class SaveData : MonoBehaviour
             ComputeGateStates();
             bool bUnlockNextLevel = true;
             // This is true when the last unlocked level closes a group of 25, e.g. 24 or 49. The
-            // next level then waits for the current level's gate.
+            // next level then waits for that group's gate.
             if ((m_currentPlayerData.m_nLastLevelUnlocked + 1) % LevelGate.c_nGateLevels == 0)
             {
-                int nGateID = nCurrentLevel / LevelGate.c_nGateLevels;
+                int nGateID = m_currentPlayerData.m_nLastLevelUnlocked / LevelGate.c_nGateLevels;
                 if (!m_nLevelGates[nGateID].m_bIsUnlocked)
                 {
                     bUnlockNextLevel = false;

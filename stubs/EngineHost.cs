@@ -148,6 +148,8 @@ namespace UnityEngine
         internal static readonly Assembly s_engineAssembly = typeof(EngineRuntime).Assembly;
 
         static long s_nextSerial = 1;
+        /// <summary>True while a component's constructor (and field initializers) runs.</summary>
+        internal static bool s_bBuildingComponent;
         internal static readonly List<GameObject> s_roots = new List<GameObject>();
         static readonly List<Component> s_components = new List<Component>();
         static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();

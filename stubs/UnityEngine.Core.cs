@@ -105,7 +105,10 @@ namespace UnityEngine
 
         internal Component AddRaw(Type type)
         {
-            var c = (Component)Activator.CreateInstance(type, true);
+            Component c;
+            EngineRuntime.s_bBuildingComponent = true;
+            try { c = (Component)Activator.CreateInstance(type, true); }
+            finally { EngineRuntime.s_bBuildingComponent = false; }
             c.m_gameObject = this;
             c.m_destroying = m_destroying;
             m_components.Add(c);

@@ -80,8 +80,15 @@ namespace UnityEngine
     /// <summary>A fixed portrait screen.</summary>
     public static class Screen
     {
-        public static int width { get { return 1080; } }
-        public static int height { get { return 1920; } }
+        public static int width { get { NotWhileBuilding("width"); return 1080; } }
+        public static int height { get { NotWhileBuilding("height"); return 1920; } }
+
+        /// <summary>As in the engine, the screen size can't be read while a component is built.</summary>
+        static void NotWhileBuilding(string name)
+        {
+            if (EngineRuntime.s_bBuildingComponent)
+                throw new InvalidOperationException("get_" + name + " is not allowed to be called from a MonoBehaviour constructor (or instance field initializer), call it in Awake or Start instead.");
+        }
     }
 
     public static class Debug

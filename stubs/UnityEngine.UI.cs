@@ -20,6 +20,8 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { m_listeners.Add(call); }
 
+        public void RemoveListener(UnityAction call) { m_listeners.Remove(call); }
+
         public void RemoveAllListeners() { m_listeners.Clear(); }
 
         /// <summary>Calls the listeners that were there when Invoke began.</summary>

@@ -63,8 +63,19 @@ public class LevelTests : GameTest
         Assert.Equal("100", TextAt("HUD/m_goalText"));
         Tap("Duct33");
         Assert.Equal("115", Budget);
+        Assert.Equal("m_25Sprite", EngineHost.AllObjects().Select(go => go.GetComponent<DrillCostFX>())
+            .First(fx => fx != null && fx.m_costImage.sprite != null).m_costImage.sprite.name);
         TapAll("Duct41", "Duct36", "Duct37");
         Assert.Equal("40", Budget);
+        // The oil enters the bend Duct41 from above and leaves right: its foam starts upright.
+        FoamFX foam = null;
+        for (int i = 0; i < 240 && foam == null; i++)
+        {
+            Wait(1f / 30);
+            foam = EngineHost.AllObjects().Select(go => go.GetComponent<FoamFX>())
+                .FirstOrDefault(fx => fx != null && fx.gameObject.activeSelf && fx.m_owner != null && fx.m_owner.name == "Duct41");
+        }
+        Assert.Equal(270, foam.transform.eulerAngles.z, 1);
         Wait(8);
         Assert.Contains("m_oil", Sounds());
         Assert.Equal("100", TextAt(c_score + "m_spentText"));
@@ -248,10 +259,10 @@ public class LevelTests : GameTest
         Play(1, 1);
         TapAll("Duct88", "Duct83", "Duct75", "Duct77");
         Wait(12);
-        Assert.Equal("45", TextAt(c_score + "m_savingsEarnedText"));
-        Assert.Equal("45", TextAt("HUD/m_savingsText"));
+        Assert.Equal("55", TextAt(c_score + "m_savingsEarnedText"));
+        Assert.Equal("55", TextAt("HUD/m_savingsText"));
         Assert.Equal("0", Budget);
-        Assert.Equal(45, Saved.GetSavings());
+        Assert.Equal(55, Saved.GetSavings());
         Assert.Contains("m_refinery", Sounds());
         Assert.Contains("m_coins", SoundManager.s_soundManager.m_interruptSource.Played);
     }
@@ -367,6 +378,20 @@ public class LevelTests : GameTest
         TapAll("Duct81", "Duct91", "Duct85", "Duct77");
         Wait(10);
         Assert.Equal(bAsksAgain, Shown(c_score + "m_rateWindow"));
+    }
+
+    [Fact]
+    public void TheThirdLevelOfASuitShiftsAllItsSceneryByOnePan()
+    {
+        Play(4);
+        LevelData shown = GameConfigurator.s_gameConfig.GetCurrentLevelData();
+        LevelData file = LevelData.Load("Levels/level4");
+        Assert.Equal(8, file.SunPos.x - shown.SunPos.x, 3);
+        for (int i = 0; i < file.FrontMountains.Length; i++)
+        {
+            Assert.Equal(8, file.FrontMountains[i].x - shown.FrontMountains[i].x, 3);
+            Assert.Equal(8, file.BackMountains[i].x - shown.BackMountains[i].x, 3);
+        }
     }
 
     static int DuctsIn(int nSlot)

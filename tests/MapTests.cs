@@ -108,6 +108,16 @@ public class MapTests : MenuTest
     }
 
     [Fact]
+    public void AReplayInAnOpenBlockOpensNoLevelPastAClosedGate()
+    {
+        WritePlayer(49, data => data.m_gateStates[0] = true);
+        OpenMap();
+        WinLevel0();
+        Assert.Equal(49, ReadSave().m_nLastLevelUnlocked);
+        Assert.False(ReadSave().m_nLevelStars[50].m_bIsUnlocked);
+    }
+
+    [Fact]
     public void AGateIsBoughtWithSavingsOnceItsLastLevelHasAStar()
     {
         WritePlayer(24, data =>

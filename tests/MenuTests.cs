@@ -146,11 +146,11 @@ public class MenuTests : MenuTest
         }
 
         PlayerData save = ReadSave();
-        Assert.Equal(90, save.m_achievementProgress[4]);
-        Assert.Equal(90, save.m_achievementProgress[9]);
+        Assert.Equal(110, save.m_achievementProgress[4]);
+        Assert.Equal(110, save.m_achievementProgress[9]);
         string reported = Output(Social.ShowAchievementsUI);
-        Assert.Contains("YOUR_ACHIEVEMENT_ID_04: 90 steps", reported);
-        Assert.Contains("YOUR_ACHIEVEMENT_ID_09: 90 steps", reported);
+        Assert.Contains("YOUR_ACHIEVEMENT_ID_04: 110 steps", reported);
+        Assert.Contains("YOUR_ACHIEVEMENT_ID_09: 110 steps", reported);
     }
 
     [Fact]
@@ -219,5 +219,15 @@ public class MenuTests : MenuTest
 
         Assert.Equal(gems, TextAt(c_gems));
         Assert.Equal(bGateOpen, ReadSave().m_gateStates[0]);
+    }
+
+    [Fact]
+    public void AnUnreadableSaveStartsFresh()
+    {
+        File.WriteAllText(Path.Combine(m_dataPath, "plumber3.para"), "not a save");
+        OpenMap();
+
+        Assert.Equal("10", TextAt(c_gems));
+        Assert.Equal(8, ReadSave().m_nVersion);
     }
 }
