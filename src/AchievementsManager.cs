@@ -232,7 +232,7 @@ public class AchievementsManager : MonoBehaviour
     {
         foreach(Achievement ach in m_achievements)
         {
-               ach.OnPowerUpEndUse(type);
+            ach.OnPowerUpEndUse(type);
         }
     }
 
