@@ -4,7 +4,7 @@ public class AxePowerUp: PowerUp
 {
     public const float s_fAxeActiveTime = 5f; //5 seconds for perma axe
     float m_fAxeTimer;
-    bool m_fAxeActive;
+    bool m_bAxeActive;
 
     public AxePowerUp(float coolDownTime, int nMaxCost, byte puType) : base(coolDownTime, nMaxCost, puType)
     {
@@ -14,7 +14,7 @@ public class AxePowerUp: PowerUp
 
     public void OnDeactivate()
     {
-        m_fAxeActive = false;
+        m_bAxeActive = false;
         // Before gems are enabled, the axe switches off with no cooldown.
         if (GameManager.s_gameManager.TutorialMGR.AreGemsEnabled())
         {
@@ -29,7 +29,7 @@ public class AxePowerUp: PowerUp
 
     public void OnAxeActivated(bool bIsGolden)
     {
-        m_fAxeActive = true;
+        m_bAxeActive = true;
         m_fAxeTimer = s_fAxeActiveTime;
         if (bIsGolden)
         {
@@ -40,13 +40,13 @@ public class AxePowerUp: PowerUp
 
     public bool IsAxeActive()
     {
-        return m_fAxeActive;
+        return m_bAxeActive;
     }
 
     public override void Update(float fDt)
     {
         base.Update(fDt);
-        if (m_fAxeActive)
+        if (m_bAxeActive)
         {
             m_fAxeTimer -= fDt;
             // Runs once per activation, because OnDeactivate clears the flag; the timer can end

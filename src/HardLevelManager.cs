@@ -8,7 +8,7 @@ public class HardLevelManager : MonoBehaviour
     public HUDTimer m_timer;
 
     private bool m_bIsActive;
-    private int m_nIsPaused;
+    private int m_nPauseCount;
     private float m_fTimer;
 
     private const int c_nClockSeconds = 5;
@@ -23,7 +23,7 @@ public class HardLevelManager : MonoBehaviour
     {
         SoundManager.s_soundManager.StopAlarmSound();
         m_fTimer = GameManager.s_gameManager.GameRules.GetHardLevelTime();
-        m_nIsPaused = 0;
+        m_nPauseCount = 0;
         m_bIsActive = true;
         m_nShownSecond = Mathf.CeilToInt(m_fTimer);
         m_timer.ShowSeconds(m_nShownSecond);
@@ -46,16 +46,16 @@ public class HardLevelManager : MonoBehaviour
     {
         if (bPause)
         {
-            m_nIsPaused++;
-            if (m_nIsPaused == 1 && IsAlarmOn())
+            m_nPauseCount++;
+            if (m_nPauseCount == 1 && IsAlarmOn())
             {
                 SoundManager.s_soundManager.PauseAlarmSound(true);
             }
         }
-        else if (m_nIsPaused > 0)
+        else if (m_nPauseCount > 0)
         {
-            m_nIsPaused--;
-            if (m_nIsPaused == 0 && IsAlarmOn())
+            m_nPauseCount--;
+            if (m_nPauseCount == 0 && IsAlarmOn())
             {
                 SoundManager.s_soundManager.PauseAlarmSound(false);
             }
@@ -74,7 +74,7 @@ public class HardLevelManager : MonoBehaviour
     /// </summary>
     void Update()
     {
-        if (!m_bIsActive || m_nIsPaused > 0 || !GameManager.g_bIsInputEnabled)
+        if (!m_bIsActive || m_nPauseCount > 0 || !GameManager.g_bIsInputEnabled)
         {
             return;
         }
