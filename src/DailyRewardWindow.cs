@@ -185,10 +185,10 @@ public class DailyRewardWindow : MonoBehaviour
 				// and stops momentum.
 				if(pos.x < 0.0F && pos.x > m_fScrollUpLimit)
 				{                   
-					float fvVelocity = fDiffPosX / dt;
+					float fVelocity = fDiffPosX / dt;
 					// Smoothed velocity. At 60 fps each frame blends in about 17% of the new
 					// sample.
-					m_fVelocity = Mathf.Lerp(m_fVelocity, fvVelocity, dt * 10);
+					m_fVelocity = Mathf.Lerp(m_fVelocity, fVelocity, dt * 10);
 					m_dailyRect.anchoredPosition = pos;
 				}else
 				{

@@ -13,9 +13,9 @@ public class DrillCostFX : MonoBehaviour {
 	/// <summary>
 	/// A cost with no case keeps the previous sprite, yet the effect is still shown.
 	/// </summary>
-	public void StartCostFX(int m_nCost)
+	public void StartCostFX(int nCost)
 	{
-		switch(m_nCost)
+		switch(nCost)
 		{
 			case 5:m_costImage.sprite = m_5Sprite;break;
 			case 10:m_costImage.sprite = m_10Sprite;break;

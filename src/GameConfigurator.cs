@@ -129,16 +129,16 @@ public class GameConfigurator : MonoBehaviour
 		// null unless a third level is loaded.
 		m_levelData = new LevelData[3];
 
-		LevelData nLevelElem = LevelData.Load("Levels\\level"+nLevel);
+		LevelData levelElem = LevelData.Load("Levels\\level"+nLevel);
 
 		// First level of a suit: current in slot 0, next in slot 1, no pan. This expects level
 		// nLevel+1 to exist.
-		if(nLevelElem.nLevelNoInSuit == 1)
+		if(levelElem.nLevelNoInSuit == 1)
 		{
 			m_bDoPan = false;
 			m_nLvlIdx = 0;
 
-			m_levelData[0] = nLevelElem;
+			m_levelData[0] = levelElem;
 			m_levelData[1] = LevelData.Load("Levels\\level"+(nLevel+1));
 		}
 		else
@@ -150,19 +150,19 @@ public class GameConfigurator : MonoBehaviour
 			m_gameCamera.StartPanToLevel(OnPanFinished);
 
 			m_levelData[0] = LevelData.Load("Levels\\level" + (nLevel - 1));
-			m_levelData[1] = nLevelElem;
+			m_levelData[1] = levelElem;
 			m_nLvlIdx = 1;
 			
 			// Load a next level only if this is not the last in the suit; e.g. 2 of 3 loads it, 2
 			// of 2 does not.
-			if((nLevelElem.nLevelNoInSuit < nLevelElem.nNoLVLsInSuit) && (nLevelElem.nNoLVLsInSuit > 2))//3 or more lvls in suit
+			if((levelElem.nLevelNoInSuit < levelElem.nNoLVLsInSuit) && (levelElem.nNoLVLsInSuit > 2))//3 or more lvls in suit
 			{
 				m_levelData[2] = LevelData.Load("Levels\\level"+(nLevel+1));
 			}
 
 			// One pan width per level past the second: level 3 shifts by 1*m_fPanXCamera, level 2
 			// by 0.
-			float fMoveXSpace = (nLevelElem.nLevelNoInSuit-2)*m_gameCamera.m_fPanXCamera;
+			float fMoveXSpace = (levelElem.nLevelNoInSuit-2)*m_gameCamera.m_fPanXCamera;
 
 			if(fMoveXSpace > 0)
 			{
@@ -189,13 +189,13 @@ public class GameConfigurator : MonoBehaviour
 		}
 
 		m_nLevelNo = nLevel;
-		m_environmentType = m_environmentManager.OnLevelLoaded(nLevelElem);
+		m_environmentType = m_environmentManager.OnLevelLoaded(levelElem);
 
 		m_ductGrid.OnLevelLoaded(m_levelData[0],m_levelData[1],m_levelData[2]);
 
-		m_minimumBudget[0] = nLevelElem.MinimumBudget;
+		m_minimumBudget[0] = levelElem.MinimumBudget;
 		// Timed levels offer only the minimum budget, leaving no slack.
-		m_availableBudget[0] = bOnTimedLvl ? nLevelElem.MinimumBudget : nLevelElem.AvailableBudget;
+		m_availableBudget[0] = bOnTimedLvl ? levelElem.MinimumBudget : levelElem.AvailableBudget;
 
 		return m_bDoPan;
 	}

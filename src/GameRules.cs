@@ -225,10 +225,10 @@ public class GameRules : MonoBehaviour {
     OnGameEnded();
 
     float fSpent = (float)GetSpentMoney();
-    float nRatio = fSpent / GameConfigurator.s_gameConfig.GetGoalBudget();
-    if (nRatio <= 1.05f) {
+    float fRatio = fSpent / GameConfigurator.s_gameConfig.GetGoalBudget();
+    if (fRatio <= 1.05f) {
       m_nEarnedStars = 3;
-    } else if (nRatio <= 1.15f) {
+    } else if (fRatio <= 1.15f) {
       m_nEarnedStars = 2;
     } else
       m_nEarnedStars = 1;
@@ -455,6 +455,6 @@ public class GameRules : MonoBehaviour {
   OnLevelUnlocked m_onLevelUnlocked;
   public delegate void OnBudgetModified(long nBudget);
   public delegate void OnSavingsModified(long nSavings, int nAdded);
-  public delegate void OnGemsModified(long nBudget);
+  public delegate void OnGemsModified(long nGems);
   public delegate void OnLevelUnlocked(int nLevel);
 }

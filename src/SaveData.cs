@@ -17,7 +17,7 @@ public class SaveData : MonoBehaviour
     readonly int m_nVersion = 8;
     static readonly string SAVE_DATA_FILE = "/plumber3.para";
 
-    readonly LevelGate[] m_nLevelGates = new LevelGate[]{
+    readonly LevelGate[] m_levelGates = new LevelGate[]{
         new LevelGate(24, 65, 300),
         new LevelGate(49, 130, 500),
         new LevelGate(74, 195, 1000),
@@ -58,7 +58,7 @@ public class SaveData : MonoBehaviour
     }
 
     void ComputeGateStates() {
-        foreach (var g in m_nLevelGates)
+        foreach (var g in m_levelGates)
         {
             g.ComputeUnlock(m_currentPlayerData.m_nLevelStars);
         }
@@ -72,10 +72,10 @@ public class SaveData : MonoBehaviour
         FileStream file = File.Create(Application.persistentDataPath + SAVE_DATA_FILE);
 
         // Save gate states
-        for (int i = 0; i < m_nLevelGates.Length; i++) {
-            // Flags are stored by position, so reordering m_nLevelGates would attach saved unlocks
+        for (int i = 0; i < m_levelGates.Length; i++) {
+            // Flags are stored by position, so reordering m_levelGates would attach saved unlocks
             // to different gates.
-            m_currentPlayerData.m_gateStates[i] = m_nLevelGates[i].m_bIsUnlocked;
+            m_currentPlayerData.m_gateStates[i] = m_levelGates[i].m_bIsUnlocked;
         }
         //Serialize
         bf.Serialize(file, m_currentPlayerData);
@@ -110,11 +110,11 @@ public class SaveData : MonoBehaviour
             if (m_currentPlayerData.m_nVersion == m_nVersion || m_currentPlayerData.m_nVersion == 7)
             {
                 // load gate states
-                for (int i = 0; i < m_nLevelGates.Length; i++)
+                for (int i = 0; i < m_levelGates.Length; i++)
                 {
                     // Gate unlocks come from the file, not only from stars. This is how bought gates
                     // stay open, since ComputeUnlock only ever sets the flag.
-                    m_nLevelGates[i].m_bIsUnlocked = m_currentPlayerData.m_gateStates[i];
+                    m_levelGates[i].m_bIsUnlocked = m_currentPlayerData.m_gateStates[i];
                 }
 
                 PlayerData defaultData = new PlayerData();
@@ -161,7 +161,7 @@ public class SaveData : MonoBehaviour
             if ((m_currentPlayerData.m_nLastLevelUnlocked + 1) % LevelGate.c_nGateLevels == 0)
             {
                 int nGateID = m_currentPlayerData.m_nLastLevelUnlocked / LevelGate.c_nGateLevels;
-                if (!m_nLevelGates[nGateID].m_bIsUnlocked)
+                if (!m_levelGates[nGateID].m_bIsUnlocked)
                 {
                     bUnlockNextLevel = false;
                 }
@@ -277,32 +277,32 @@ public class SaveData : MonoBehaviour
     public int GetGateRequiredStars(int gateID)
     {
         // -1 marks an unknown gate id.
-        if (gateID < m_nLevelGates.Length)
-            return m_nLevelGates[gateID].m_nRequiredStars;
+        if (gateID < m_levelGates.Length)
+            return m_levelGates[gateID].m_nRequiredStars;
         else
             return -1;
     }
 
     public int GetGateEarnedStars(int gateID)
     {
-        if (gateID < m_nLevelGates.Length)
-            return m_nLevelGates[gateID].m_nEarnedStars;
+        if (gateID < m_levelGates.Length)
+            return m_levelGates[gateID].m_nEarnedStars;
         else
             return -1;
     }
 
     public bool IsGateUnlocked(int gateID)
     {
-        if (gateID < m_nLevelGates.Length)
-            return m_nLevelGates[gateID].m_bIsUnlocked;
+        if (gateID < m_levelGates.Length)
+            return m_levelGates[gateID].m_bIsUnlocked;
         else
             return false;
     }
 
     public int GetGatePrice(int gateID)
     {
-        if (gateID < m_nLevelGates.Length)
-            return m_nLevelGates[gateID].m_nCost;
+        if (gateID < m_levelGates.Length)
+            return m_levelGates[gateID].m_nCost;
         else
             return -1;
     }
@@ -312,7 +312,7 @@ public class SaveData : MonoBehaviour
         // A gate can be bought only while locked and after its last level has at least one star.
         // GetStarsEarnedForLevel returns 0 past the last level, so gates ending beyond it never
         // qualify.
-        if (!m_nLevelGates[nGateID].m_bIsUnlocked && GetStarsEarnedForLevel(m_nLevelGates[nGateID].m_nLevelEnd) > 0)
+        if (!m_levelGates[nGateID].m_bIsUnlocked && GetStarsEarnedForLevel(m_levelGates[nGateID].m_nLevelEnd) > 0)
             return true;
         return false;
     }
@@ -321,7 +321,7 @@ public class SaveData : MonoBehaviour
     {
         // Cost is not checked or charged here. Returns the new last unlocked index, which stays
         // the same at the final level.
-        m_nLevelGates[nGateID].m_bIsUnlocked = true;
+        m_levelGates[nGateID].m_bIsUnlocked = true;
         if (m_currentPlayerData.m_nLastLevelUnlocked + 1 < c_noOfLevels)
         {
             m_currentPlayerData.m_nLastLevelUnlocked = m_currentPlayerData.m_nLastLevelUnlocked + 1;

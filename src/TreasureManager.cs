@@ -42,25 +42,25 @@ public class TreasureManager : MonoBehaviour
         }
 
 
-        int nSublacaOffset = 0;
+        int nDuctIDOffset = 0;
         if (GameConfigurator.s_gameConfig.ShouldDoPan())
         {
-            nSublacaOffset = 48;
+            nDuctIDOffset = 48;
         }
 
         //underground row
         int nDuctID = duct.GetID();
-        if ( (nDuctID - nSublacaOffset) / 8 == 5 )
+        if ( (nDuctID - nDuctIDOffset) / 8 == 5 )
         {
             bool bTutorialFinds = GameManager.s_gameManager.TutorialMGR.ShouldShowTresureDiamond();
 
             int nSelector = bTutorialFinds ? 1 : UnityEngine.Random.Range( 1, 101 );
             if ( nSelector <= c_treasureProcentage )
             {
-                bool bReward = bTutorialFinds ? false : (UnityEngine.Random.Range(1, 101) <= c_treasureSilver);
-                int nNo = bReward ? UnityEngine.Random.Range(20, 50) : UnityEngine.Random.Range(3, 6);
-                m_hudTreasure.Show(bReward, nNo, duct.transform.position); 
-                StartCoroutine(GiveReward(bReward, nNo));
+                bool bCoins = bTutorialFinds ? false : (UnityEngine.Random.Range(1, 101) <= c_treasureSilver);
+                int nNo = bCoins ? UnityEngine.Random.Range(20, 50) : UnityEngine.Random.Range(3, 6);
+                m_hudTreasure.Show(bCoins, nNo, duct.transform.position); 
+                StartCoroutine(GiveReward(bCoins, nNo));
                 GameManager.s_gameManager.OnTreasureFound();
             }
         }
