@@ -40,7 +40,7 @@ public class AdsManager : MonoBehaviour, IRewardedVideoAdListener {
         UnityEngine.Debug.Log("Ads Manager ads enabled " + m_bAdsEnabled);
         // Interstitials are requested only when ads are not disabled. Rewarded video is always
         // initialized, so turning ads off keeps the reward offers.
-        Appodeal.initialize(c_appodealString, m_bAdsEnabled == true ? (int)(Appodeal.INTERSTITIAL | Appodeal.REWARDED_VIDEO) : (int)Appodeal.REWARDED_VIDEO);
+        Appodeal.initialize(c_appodealString, m_bAdsEnabled == true ? Appodeal.INTERSTITIAL | Appodeal.REWARDED_VIDEO : Appodeal.REWARDED_VIDEO);
         Appodeal.setRewardedVideoCallbacks(this);
 
         m_interstitalCounter = SaveData.SaveDataController.GetPlayIntetstitalCounter();

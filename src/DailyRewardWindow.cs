@@ -155,11 +155,9 @@ public class DailyRewardWindow : MonoBehaviour
 
 		if(Input.GetMouseButtonUp(0))
 		{
-			float y =  (Input.mousePosition.y - m_startScrollPos.y);
 			float x =  (Input.mousePosition.x - m_startScrollPos.x);
 
 			float absTapX = Mathf.Abs(x);
-			float absTapY = Mathf.Abs(y);
 			// A release with little horizontal travel cancels momentum, so a tap doesn't fling.
 			if(absTapX < TAP_ERROR.x)
 			{

@@ -224,7 +224,7 @@ public class GameRules : MonoBehaviour {
 
     OnGameEnded();
 
-    float fSpent = (float)GetSpentMoney();
+    float fSpent = GetSpentMoney();
     float fRatio = fSpent / GameConfigurator.s_gameConfig.GetGoalBudget();
     if (fRatio <= 1.05f) {
       m_nEarnedStars = 3;

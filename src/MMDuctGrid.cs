@@ -219,10 +219,8 @@ public class MMDuctGrid : MonoBehaviour
 
 		if (Input.GetMouseButtonUp (0)) 
 		{
-			float fYDist = Input.mousePosition.y - m_startScrollPos.y;
 			float fXDist = Input.mousePosition.x - m_startScrollPos.x;
 			float fAbsoluteX = Mathf.Abs (fXDist);
-			float fAbsoluteY = Mathf.Abs (fYDist);
 			if(fAbsoluteX < TAP_ERROR.x)
 			{
 				// A release within tap tolerance on x cancels any inertia.
