@@ -90,7 +90,7 @@ public class EnvironmentManager : MonoBehaviour {
         for (int i = 0; i < m_mountainsFront.Length; i++)
         {
             vNewPos = m_mountainsFront[i].transform.localPosition;
-            vNewPos.x -= fDeltaXPos*0.5f;
+            vNewPos.x -= fDeltaXPos*c_fFrontMountainSpeed;
             m_mountainsFront[i].transform.localPosition = vNewPos;
 
             vNewPos = m_mountainsBack[i].transform.localPosition;

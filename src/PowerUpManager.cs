@@ -237,7 +237,7 @@ public class PowerUpManager : MonoBehaviour
                 }
 
                 StartCoroutine( RotateToInitial() );
-                m_powerups[2].StartCoolDown();
+                m_powerups[(int)ePUType.ePUUndo].StartCoolDown();
                 break;
             }
             default:
