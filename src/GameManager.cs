@@ -504,7 +504,7 @@ public class GameManager : MonoBehaviour {
   }
 
   /// <summary>
-  /// Stored as a byte; the order of values carries no meaning in the shown code.
+  /// Stored as a byte; the order of values carries no meaning.
   /// </summary>
   public enum eGameState : byte {
     eNotInit,
